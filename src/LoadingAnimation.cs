@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class LoadingAnimation : MonoBehaviour {
+	
+
+	void Start () {}
+	
+	void Update () {}
+
+}
