@@ -53,8 +53,7 @@ public class AppUser {
     {
         get
         {
-            // for presentation video
-            return 789789;
+            return _coins;
         }
         set
         {
@@ -156,7 +155,7 @@ public class AppUser {
         Int32 livesToAdd = (Main.GetUnixTime() + 2 - lastLifeAddedTime) / GameConfig.LIFE_RESTORE_TIME;
         if (livesToAdd != 0)
         {
-            lastLifeAddedTime = Main.GetUnixTime() + (Main.GetUnixTime() + 2 - lastLifeAddedTime) % GameConfig.LIFE_RESTORE_TIME;
+            lastLifeAddedTime = Main.GetUnixTime() - (Main.GetUnixTime() + 2 - lastLifeAddedTime) % GameConfig.LIFE_RESTORE_TIME;
         }
         lives += livesToAdd;
     }

@@ -51,6 +51,7 @@ public class ChartboostController
 
     public void CacheInterstitial()
     {
+        Chartboost.cacheInterstitial(CBLocation.Default);
     }
 
     /// <summary>

@@ -29,7 +29,7 @@ class Http : MonoBehaviour
 
     public void SetTemplate()
     {
-        url = "https://api.game-server.example/api/";
+        url = Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "https://api.game-server.example/api/";
 
         string SID = Main.user.lastLoginId == string.Empty ? FacebookInterface.Instance.myself.Id : Main.user.lastLoginId;
 

@@ -32,6 +32,15 @@ public class Payments : MonoBehaviour
         StoreEvents.OnMarketPurchase += FinishBuy;
         StoreEvents.OnMarketPurchaseCancelled += CanselPurchase;
 
+        //ios
+        IAPXT.InitializationCompleted += OnInitializationCompleted;
+        IAPXT.InitializationFailed += OnInitializationFailed;
+        IAPXT.TransactionCompleted += OnTransactionCompleted;
+        IAPXT.TransactionFailed += OnTransactionFailed;
+        IAPXT.DownloadUpdated += OnDownloadUpdated;
+        IAPXT.RestorationCompleted += OnRestorationCompleted;
+        IAPXT.RestorationFailed += OnRestorationFailed;
+
         SoomlaStore.Initialize(this.androidPurch);
     }
     void OnDestroy()

@@ -1,0 +1,9 @@
+public class BallCoconut : Ball
+{
+	public static bool animationPlaying;
+
+	internal override int ingradient
+	{
+		get { return 1; }
+	}
+}

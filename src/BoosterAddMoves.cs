@@ -1,0 +1,25 @@
+/// <summary>
+/// The moves are added by MovesTextField's animation events.
+/// </summary>
+public class BoosterAddMoves : Booster
+{
+	public static BoosterAddMoves instance;
+
+	public BoosterAddMoves()
+	{
+		id = 2;
+		levelNeed = 5;
+		titleKey = "booster_add_moves_title";
+	}
+
+	public override bool AllowedOnLevel(TaskManager.Type taskType)
+	{
+		return taskType != TaskManager.Type.REACH_SCORE_TIME;
+	}
+
+	public override void activate()
+	{
+		base.activate();
+		GameEvents.OnAddMovesAnimationPlay();
+	}
+}

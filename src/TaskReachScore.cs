@@ -1,0 +1,8 @@
+public class TaskReachScore : Task
+{
+	public override void CheckTaskDone()
+	{
+		base.CheckTaskDone();
+		isDone = Scores.current >= scores;
+	}
+}
