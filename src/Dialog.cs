@@ -77,12 +77,16 @@ public class Dialog : MonoBehaviour
 	protected static void SetInstance<T>(out T instance) where T : Dialog
 	{
 		instance = FindObjectOfType<T>();
-		if (instance == null)
+		bool created = instance == null;
+		if (created)
 		{
 			GameObject go = new GameObject(typeof(T).Name);
 			instance = go.AddComponent<T>();
 		}
 		if (!instance.initialized)
 			instance.Initialize();
+		// A new dialog waits hidden until it is shown, also one whose Awake leaves it open (Tutorial).
+		if (created)
+			instance.gameObject.SetActive(false);
 	}
 }

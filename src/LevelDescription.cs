@@ -54,7 +54,7 @@ public class LevelDescription : Dialog {
 			levelTypeIcons[i].gameObject.SetActive(false);
 		}
 		tfIntro.text = Localization.t("level_description_intro" + Level.current.taskId);
-		tfDescription.text = Localization.t("level_description" + Level.current.taskId, Level.current.scoresStars[0], Level.time);
+		tfDescription.text = Localization.t("level_description" + Level.current.taskId, Level.current.scoresStars[0], Level.current.timeCount);
 		levelTypeIcons[Level.current.taskId - 1].gameObject.SetActive(true);
 		HighScores.Instance.HideThis();
 		DialogManager.ShowDialog(this);

@@ -35,6 +35,7 @@ public abstract class GameTest : IDisposable
 		Static(typeof(FacebookInterface), "_instance", null);
 		Static(typeof(DialogManager), "openDialogs", new List<Dialog>());
 		Static(typeof(SimpleTimer), "timers", new List<SimpleTimer>());
+		Static(typeof(Scores), "_current", 0L);
 		ServerAPI.startGameCalled = false;
 		ServerAPI.changeUser = false;
 		ServerData.serverEntities = new List<ServerEntity>();
