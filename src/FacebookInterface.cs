@@ -86,6 +86,7 @@ public class FacebookInterface
     public void Logout()
     {
         FB.Logout();
+        ServerAPI.startGameCalled = false;
         Main.user.isLoggedOn = false;
         LocalStorage.Save();
     }

@@ -7,13 +7,6 @@ public abstract class LevelTest : GameTest
 {
 	protected const string PRICE = "LevelFailedIngame/OutOfMoves/btnPlay/tf_btnPlayPrice";
 
-	// The score is static and raises an event on change: zero it quietly, or the next StartGame trips over it.
-	public override void Dispose()
-	{
-		base.Dispose();
-		typeof(Scores).GetField("_current", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 0L);
-	}
-
 	protected void Play(int id, int done = 0)
 	{
 		StartGame();

@@ -26,12 +26,24 @@ public abstract class GameTest : IDisposable
 
 	protected GameTest()
 	{
-		Engine.Reset();
 		PlayerPrefs.DeleteAll();
+		Environment.SetEnvironmentVariable("FB_USER", null);
+		Fresh();
+	}
+
+	// What a new run of the app starts with: an empty scene and static state; the saved data stays.
+	static void Fresh()
+	{
+		Engine.Reset();
 		ResetStatics(typeof(GameEvents));
 		ResetStatics(typeof(FacebookController));
 		ResetStatics(typeof(ServerData));
 		ResetStatics(typeof(Http));
+		ResetStatics(typeof(Soomla.Store.StoreEvents));
+		ResetStatics(typeof(ChartboostSDK.Chartboost));
+		ChartboostSDK.Chartboost.log.Clear();
+		NotificationPlugin.Schedule.Clear();
+		FB.requests.Clear();
 		Static(typeof(FacebookInterface), "_instance", null);
 		Static(typeof(DialogManager), "openDialogs", new List<Dialog>());
 		Static(typeof(SimpleTimer), "timers", new List<SimpleTimer>());
@@ -45,7 +57,12 @@ public abstract class GameTest : IDisposable
 		Globals.endGameInitialized = Globals.ShowAnimation = Globals.tutorialTapStep = Globals.gameStarted = false;
 		TaskManager.currentTask = null;
 		FB.Logout();
-		Environment.SetEnvironmentVariable("FB_USER", null);
+	}
+
+	protected void Restart()
+	{
+		Fresh();
+		StartGame();
 	}
 
 	public virtual void Dispose()
@@ -59,8 +76,9 @@ public abstract class GameTest : IDisposable
 		foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
 			if (typeof(Delegate).IsAssignableFrom(f.FieldType) && !f.IsInitOnly)
 			{
-				ParameterExpression[] args = Array.ConvertAll(f.FieldType.GetMethod("Invoke").GetParameters(), p => Expression.Parameter(p.ParameterType));
-				f.SetValue(null, Expression.Lambda(f.FieldType, Expression.Empty(), args).Compile());
+				MethodInfo invoke = f.FieldType.GetMethod("Invoke");
+				ParameterExpression[] args = Array.ConvertAll(invoke.GetParameters(), p => Expression.Parameter(p.ParameterType));
+				f.SetValue(null, invoke.ReturnType == typeof(void) ? Expression.Lambda(f.FieldType, Expression.Empty(), args).Compile() : null);
 			}
 	}
 

@@ -7,18 +7,6 @@ using Xunit;
 // Jobs 6, 7, 8, 23 and 24: Level Start, the in-game HUDs, the start banner and the tutorial, screen changes, the back key.
 public class LevelFlowTests : GameTest
 {
-	// The static score raises an event on change: zero it quietly, or the next StartGame trips over it.
-	static void ZeroScore()
-	{
-		typeof(Scores).GetField("_current", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 0L);
-	}
-
-	public override void Dispose()
-	{
-		base.Dispose();
-		ZeroScore();
-	}
-
 	static bool Touchable(int x, int y)
 	{
 		return Cell.GetBall(x, y).GetComponent<BoxCollider2D>().enabled;
@@ -115,10 +103,7 @@ public class LevelFlowTests : GameTest
 		Assert.Single(Main.user.tutorial);
 		Assert.True(Touchable(0, 0));
 
-		Engine.Reset();
-		ZeroScore();
-		Main.user = new AppUser();
-		StartGame();
+		Restart();
 		PlayLevel(1);
 		Assert.False(Shown("Tutorial"));
 		Assert.Single(Main.user.tutorial);

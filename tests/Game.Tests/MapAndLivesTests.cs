@@ -8,14 +8,6 @@ public class MapAndLivesTests : GameTest
 {
 	const int DAY = 24 * 60 * 60;
 
-	// The app closed and opened again: a new scene and user, the saved progress kept.
-	void Restart()
-	{
-		Engine.Reset();
-		Main.user = new AppUser();
-		StartGame();
-	}
-
 	static List<long> History(int count)
 	{
 		List<long> list = new List<long>();

@@ -88,6 +88,27 @@ public class ServerTests : FreshUsersTest
 	}
 
 	[Fact]
+	public void LoginAfterLogoutSyncsTheNewPlayer()
+	{
+		Note(ben, Booster.ITEM_GIFT_LIFE);
+		StartGame();
+		LogIn();
+		Click("StatusBar/settings/buttonSettings");
+		Click("StatusBar/settings/settingsOn/buttonFacebook");
+		Click("FacebookLogout/buttonLogout");
+		Environment.SetEnvironmentVariable("FB_USER", clara);
+		Click("StatusBar/settings/buttonSettings");
+		Click("StatusBar/settings/settingsOn/buttonFacebook");
+		WaitForServer();
+		WaitForServer();
+		WaitForServer();
+
+		Assert.Equal(clara, Main.user.lastLoginId);
+		Assert.True(Server.players.ContainsKey(clara));
+		Assert.Equal(0, Main.user.messages);
+	}
+
+	[Fact]
 	public void RemindersAndUnlockNoticeAreScheduledOnTheDevice()
 	{
 		NotificationPlugin.Schedule.Clear();

@@ -7,8 +7,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Three fresh Facebook users per test (me, Ben, Clara: friends of each other), as the server stand-in keeps its state;
-// no store or ad handler of an earlier test left; the server address put back after each test.
+// Fresh Facebook users per test (me, Ben, Clara: friends), the server address put back.
 public abstract class FreshUsersTest : GameTest
 {
 	static int nextId = 7000;
@@ -21,10 +20,6 @@ public abstract class FreshUsersTest : GameTest
 		string path = Path.Combine(Path.GetTempPath(), "fb-users-" + Environment.ProcessId + ".json");
 		File.WriteAllText(path, "{\"users\":[" + User(me, "Anna", ben, clara) + "," + User(ben, "Ben", me, clara) + "," + User(clara, "Clara", me, ben) + "]}");
 		Environment.SetEnvironmentVariable("FB_USERS_FILE", path);
-		foreach (Type type in new[] { typeof(StoreEvents), typeof(Chartboost) })
-			foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic))
-				if (typeof(Delegate).IsAssignableFrom(f.FieldType))
-					f.SetValue(null, null);
 	}
 
 	static string User(string id, string name, string friend1, string friend2)
