@@ -128,26 +128,9 @@ public class Map : MonoBehaviour
 		for (int n = 1; n <= chips.Count; n++)
 		{
 			Transform chip = chips[n - 1].gameObject.transform;
-			chip.FindChild("stars").GetComponent<Text>().text = (n <= Main.user.levelsHistory.Count ? GetStars(n) : 0).ToString();
+			chip.FindChild("stars").GetComponent<Text>().text = (n <= Main.user.levelsHistory.Count ? Level.GetStarsCount(Main.user.levelsHistory[n - 1], LevelsData.GetLevel(n)) : 0).ToString();
 			chip.FindChild("lock").gameObject.SetActive(!IsPlayable(n));
 		}
-	}
-
-	/// <summary>
-	/// Stars of the best score on level id. Level holds the thresholds of Level.current only, so
-	/// the level is loaded for the count and the current one is put back.
-	/// </summary>
-	private int GetStars(int id)
-	{
-		Level current = Level.current;
-		int moves = Level.moves;
-		int time = Level.time;
-		Level.Initialize(id);
-		int stars = Level.GetStarsCount(Main.user.levelsHistory[id - 1], Level.current);
-		Level.current = current;
-		Level.moves = moves;
-		Level.time = time;
-		return stars;
 	}
 
 	public void UpdateEpisodes()
