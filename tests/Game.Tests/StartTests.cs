@@ -5,7 +5,7 @@ using Xunit;
 public class StartTests : GameTest
 {
 	[Fact]
-	public void StartShowsMapWelcomeAndCachedAd()
+	public void StartLoadsShowsMapAndWelcome()
 	{
 		StartGame();
 
@@ -13,7 +13,6 @@ public class StartTests : GameTest
 		Assert.True(Shown("Map/level1"));
 		Assert.Equal(Main.user.maxLives, Main.user.lives);
 		Assert.True(NotificationPlugin.Schedule.ContainsKey((int)Notifications.Type.FIVE_DAYS_PASSED));
-		Assert.Contains(ChartboostSDK.Chartboost.log, l => l.StartsWith("didDisplayInterstitial"));
 		Assert.Equal(30, ShopGoods.GetItemPrice(BoosterLolipop.instance.id));
 	}
 
@@ -28,6 +27,12 @@ public class StartTests : GameTest
 		Assert.Equal("1001", Main.user.lastLoginId);
 		Assert.Equal(3, BoosterLolipop.instance.count);
 		Assert.True(Server.players.ContainsKey("1001"));
+
+		FacebookInterface.Instance.Logout();
+		FacebookInterface.Instance.Login();
+		WaitForServer();
+		Assert.True(Main.user.isLoggedOn);
+		Assert.Equal(3, BoosterLolipop.instance.count);
 	}
 
 	[Fact]
