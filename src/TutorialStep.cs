@@ -102,6 +102,7 @@ public class TutorialStep : MonoBehaviour {
 	}
 
 	internal void DestroyObject(){
+		SimpleTimer.RemoveTimer(closeTapStepTimer);
 		// Removing a handler that was never added has no effect, so tap steps can share this path.
 		GameEvents.OnBallSwapEnd -= OnBallsSwappedHandler;
 		GameEvents.OnMoveEnd -= OnMoveEndHandler;

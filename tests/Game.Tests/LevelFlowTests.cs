@@ -137,6 +137,23 @@ public class LevelFlowTests : GameTest
 		Assert.Same(Cell.GetBall(5, 4), Globals.field.allowedSwitches[0]);
 	}
 
+	// Skipping on a tap step ends the tutorial for good: its 5 s timeout must not bring it back.
+	[Fact]
+	public void SkipOnATapStepLeavesTheBoardFree()
+	{
+		StartGame();
+		PlayLevel(1);
+		Engine.Drag(Cell.GetBall(5, 5).gameObject, Cell.GetBall(5, 4).gameObject);
+		Frames(2);
+		Assert.True(Globals.tutorialTapStep);
+
+		Click("Tutorial/buttonSkip");
+		Wait(6);
+		Assert.False(Globals.tutorialTapStep);
+		Assert.False(Shown("Tutorial"));
+		Assert.Empty(Globals.field.allowedSwitches);
+	}
+
 	[Fact]
 	public void ScreenChangeRelayoutsDialogsAndSwitchesHuds()
 	{
