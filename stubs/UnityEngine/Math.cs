@@ -105,7 +105,15 @@ namespace UnityEngine
 
 	public static class Random
 	{
-		static readonly System.Random random = new System.Random();
+		static System.Random random = new System.Random();
+		static int _seed;
+
+		// Setting it starts the generator over from that seed.
+		public static int seed
+		{
+			get { return _seed; }
+			set { _seed = value; random = new System.Random(value); }
+		}
 
 		public static int Range(int min, int max)
 		{
