@@ -35,7 +35,11 @@ public abstract class GameTest : IDisposable
 	static void Fresh()
 	{
 		Engine.Reset();
+		System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(DialogManager).TypeHandle);
 		ResetStatics(typeof(GameEvents));
+		// DialogManager's static constructor subscribes once per process: subscribe again, as a new process would.
+		GameEvents.OnScreenSizeChanged += (Action)Delegate.CreateDelegate(typeof(Action),
+			typeof(DialogManager).GetMethod("OnScreenSizeChanged", BindingFlags.Static | BindingFlags.NonPublic));
 		ResetStatics(typeof(FacebookController));
 		ResetStatics(typeof(ServerData));
 		ResetStatics(typeof(Http));
@@ -57,6 +61,7 @@ public abstract class GameTest : IDisposable
 		Globals.endGameInitialized = Globals.ShowAnimation = Globals.tutorialTapStep = Globals.gameStarted = false;
 		TaskManager.currentTask = null;
 		FB.Logout();
+		UnityEngine.Random.seed = 1;
 	}
 
 	protected void Restart()
