@@ -86,27 +86,6 @@ public class BoardTests : LevelTest
 	}
 
 	[Fact]
-	public void OutOfMovesSellsThreeMovesForCoinsAndQuitGivesUp()
-	{
-		Play(1);
-		Main.user.coins = 100;
-		OutOfMoves();
-		Assert.Equal("Out of moves!", Text("LevelFailedIngame/OutOfMoves/tf_title"));
-		Assert.Equal("20", Text(PRICE));
-		BuyMoves();
-
-		Assert.False(Shown("LevelFailedIngame"));
-		Assert.Equal(80, Main.user.coins);
-		Assert.Equal(3, Level.moves);
-		MakeMove();
-		Assert.Equal(2, Level.moves);
-
-		OutOfMoves();
-		Click("LevelFailedIngame/OutOfMoves/btnQuit");
-		Assert.True(Shown("LevelEndAnimation/catLose"));
-	}
-
-	[Fact]
 	public void InGameExitAsksContinueResumesTheTimerAndQuitGivesUp()
 	{
 		Play(7, 6);
@@ -126,7 +105,7 @@ public class BoardTests : LevelTest
 	}
 
 	[Fact]
-	public void ExtraMovesPriceGrowsToTripleAndTooFewCoinsOpenTheBank()
+	public void OutOfMovesSellsThreeMovesAtAPriceGrowingToTripleTooFewCoinsOpenTheBankAndQuitGivesUp()
 	{
 		Play(1);
 		Main.user.coins = 200;
@@ -135,9 +114,12 @@ public class BoardTests : LevelTest
 			Scores.current = 0;
 			int coins = Main.user.coins;
 			OutOfMoves();
+			Assert.Equal("Out of moves!", Text("LevelFailedIngame/OutOfMoves/tf_title"));
 			Assert.Equal(price.ToString(), Text(PRICE));
 			BuyMoves();
+			Assert.False(Shown("LevelFailedIngame"));
 			Assert.Equal(coins - price, Main.user.coins);
+			Assert.Equal(3, Level.moves);
 		}
 
 		OutOfMoves();
@@ -145,7 +127,9 @@ public class BoardTests : LevelTest
 		Assert.True(Shown("Bank"));
 		Assert.Equal(20, Main.user.coins);
 		Assert.Equal(0, Level.moves);
-		Assert.True(Shown("LevelFailedIngame/OutOfMoves"));
+		Click("Bank/buttonClose");
+		Click("LevelFailedIngame/OutOfMoves/btnQuit");
+		Assert.True(Shown("LevelEndAnimation/catLose"));
 	}
 
 	[Fact]

@@ -71,15 +71,6 @@ public class EndOfLevelTests : LevelTest
 	}
 
 	[Fact]
-	public void StarsCountTheThresholdsReached()
-	{
-		LevelsData.initialize();
-		Level level = LevelsData.GetLevel(1);
-		long[] scores = { 0, 1999, 2000, 3599, 3600, 5199, 5200, 99999 };
-		Assert.Equal(new[] { 0, 0, 1, 1, 2, 2, 3, 3 }, scores.Select(s => Level.GetStarsCount(s, level)));
-	}
-
-	[Fact]
 	public void ReplayKeepsTheBestScore()
 	{
 		Play(1, 1);

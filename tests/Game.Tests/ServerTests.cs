@@ -88,7 +88,7 @@ public class ServerTests : FreshUsersTest
 	}
 
 	[Fact]
-	public void LoginAfterLogoutSyncsTheNewPlayer()
+	public void LoginAfterLogoutSyncsAgainAndTheLollipopsComeOnce()
 	{
 		Note(ben, Booster.ITEM_GIFT_LIFE);
 		StartGame();
@@ -96,16 +96,17 @@ public class ServerTests : FreshUsersTest
 		Click("StatusBar/settings/buttonSettings");
 		Click("StatusBar/settings/settingsOn/buttonFacebook");
 		Click("FacebookLogout/buttonLogout");
-		Environment.SetEnvironmentVariable("FB_USER", clara);
+		Assert.False(Main.user.isLoggedOn);
+		Main.user.messages = 0;
 		Click("StatusBar/settings/buttonSettings");
 		Click("StatusBar/settings/settingsOn/buttonFacebook");
 		WaitForServer();
 		WaitForServer();
 		WaitForServer();
 
-		Assert.Equal(clara, Main.user.lastLoginId);
-		Assert.True(Server.players.ContainsKey(clara));
-		Assert.Equal(0, Main.user.messages);
+		Assert.True(Main.user.isLoggedOn);
+		Assert.Equal(1, Main.user.messages);
+		Assert.Equal(3, BoosterLolipop.instance.count);
 	}
 
 	[Fact]

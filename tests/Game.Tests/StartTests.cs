@@ -17,7 +17,7 @@ public class StartTests : GameTest
 	}
 
 	[Fact]
-	public void ConnectLogsInSyncsAndGivesLollipopsOnce()
+	public void ConnectLogsInSyncsAndGivesLollipops()
 	{
 		StartGame();
 		LogIn();
@@ -27,12 +27,6 @@ public class StartTests : GameTest
 		Assert.Equal("1001", Main.user.lastLoginId);
 		Assert.Equal(3, BoosterLolipop.instance.count);
 		Assert.True(Server.players.ContainsKey("1001"));
-
-		FacebookInterface.Instance.Logout();
-		FacebookInterface.Instance.Login();
-		WaitForServer();
-		Assert.True(Main.user.isLoggedOn);
-		Assert.Equal(3, BoosterLolipop.instance.count);
 	}
 
 	[Fact]
