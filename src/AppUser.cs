@@ -3,8 +3,8 @@
  * switches, unlocked episodes, level history, tutorial and booster data. The lives setter does
  * most of the regeneration work. It clamps the value and adds lives earned since
  * lastLifeAddedTime, keeping the remainder toward the next life. It then schedules
- * LivesTimerEplaced for when that life is due and updates the restore notifications. Setting coins
- * or lives saves through LocalStorage, and the sound setters raise OnSoundSettingsChanged.
+ * LivesTimerEplaced for when that life is due and updates the restore notifications. Setting coins,
+ * messages or lives saves through LocalStorage, and the sound setters raise OnSoundSettingsChanged.
  */
 using System;
 using System.Collections.Generic;
@@ -42,6 +42,8 @@ public class AppUser {
         set
         {
             _messages = value;
+
+            LocalStorage.Save();
         }
     }
 

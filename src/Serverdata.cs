@@ -38,7 +38,7 @@ public class ServerAPI
 
             if(PlayerPrefs.GetInt("installCoin_" + Main.user.lastLoginId, 0) == 0)
             {
-                _generationData(callback, 0, 1);
+                _generationData(callback, null, 1);
 
                 PlayerPrefs.SetInt("installCoin_" + Main.user.lastLoginId, 1);
             }
@@ -70,12 +70,12 @@ public class ServerAPI
         _generationData(callback, -1);
     }
 
-    static void _generationData(Action<JSONObject> callback, int balance = 0, int fs = 0)
+    static void _generationData(Action<JSONObject> callback, int? balance = null, int fs = 0)
     {
         string result = string.Join(",", Array.ConvertAll<long, string>(Main.user.levelsHistory.ToArray(), delegate(long lvl) { return lvl.ToString(); }));
         int df;
-        if (balance != 0)
-            df = balance;
+        if (balance != null)
+            df = balance.Value;
         else
             df = Main.user.coins;
         if(changeUser)

@@ -14,6 +14,7 @@ public class GameServer
 {
     const int ITEM_OPEN_EPISODE = 10;
     const int ITEM_GIFT_LIFE = 11;
+    const int GIFT = 1, REQUEST = 2;
 
     public class Player
     {
@@ -86,7 +87,8 @@ public class GameServer
     object Answer(NameValueCollection form)
     {
         string sid = form["SID"] ?? string.Empty;
-        if (!players.ContainsKey(sid))
+        bool known = players.ContainsKey(sid);
+        if (!known)
             players[sid] = new Player();
         Player me = players[sid];
 
@@ -103,7 +105,8 @@ public class GameServer
                         me.scores.Add(score);
                 }
                 int coin = int.Parse(form["coin"]);
-                if (coin != -1)
+                // The first sync of an install (fSync=1) sets the balance of a new player only.
+                if (coin != -1 && !(form["fSync"] == "1" && known))
                     me.coins = coin;
                 return new { success = true, game = Game(me), history = History(me) };
 
@@ -116,9 +119,9 @@ public class GameServer
                     friends[fid] = new
                     {
                         episodes = Enumerable.Range(2, players[fid].episodes),
-                        petitions = new { life = Sent(fid, sid, ITEM_GIFT_LIFE, true), episode = Sent(fid, sid, ITEM_OPEN_EPISODE, true) },
-                        received = new { life = Sent(fid, sid, ITEM_GIFT_LIFE, false), boosters = new int[0] },
-                        sended = new { life = Sent(sid, fid, ITEM_GIFT_LIFE, false), boosters = new int[0] },
+                        petitions = new { life = Sent(fid, sid, ITEM_GIFT_LIFE, REQUEST), episode = Sent(fid, sid, ITEM_OPEN_EPISODE, REQUEST) },
+                        received = new { life = Sent(fid, sid, ITEM_GIFT_LIFE, GIFT), boosters = new int[0] },
+                        sended = new { life = Sent(sid, fid, ITEM_GIFT_LIFE, GIFT), boosters = new int[0] },
                         history = History(players[fid])
                     };
                 }
@@ -145,7 +148,10 @@ public class GameServer
                 if (notification != null)
                 {
                     notification.open = false;
-                    if (notification.item == ITEM_OPEN_EPISODE)
+                    // An accepted request becomes a gift from the accepter to the asker.
+                    if (notification.type == REQUEST)
+                        notifications.Add(new Notification { id = ++lastId, sid = sid, to = notification.sid, item = notification.item, type = GIFT });
+                    else if (notification.item == ITEM_OPEN_EPISODE)
                         me.episodes++;
                 }
                 return new { success = true, game = Game(me) };
@@ -153,10 +159,10 @@ public class GameServer
         return new { success = false, error = "unknown method" };
     }
 
-    // A request from one SID to another with this item: still open only, or ever sent.
-    bool Sent(string from, string to, int item, bool openOnly)
+    // A request from one SID to another with this item still open, or a gift of it ever sent.
+    bool Sent(string from, string to, int item, int type)
     {
-        return notifications.Exists(n => n.sid == from && n.to == to && n.item == item && (n.open || !openOnly));
+        return notifications.Exists(n => n.sid == from && n.to == to && n.item == item && n.type == type && (n.open || type == GIFT));
     }
 
     static object Game(Player player)

@@ -146,4 +146,60 @@ public class ServerTests : FreshUsersTest
 		Assert.Equal(Localization.t(key), text);
 		Assert.InRange((due - DateTime.Now).TotalSeconds, days * 86400 - 10, days * 86400);
 	}
+
+	[Fact]
+	public void SpendingAllCoinsLeavesZeroOnBothSides()
+	{
+		StartGame();
+		Main.user.coins = 150;
+		LogIn();
+		Click("StatusBar/buttonShop");
+		Click("Shop/itemsContainer/group1/buttonBuy");
+		WaitForServer();
+		Assert.True(Shown("BoosterBought"));
+		Assert.Equal(0, Server.players[me].coins);
+		Assert.Equal(0, Main.user.coins);
+	}
+
+	[Fact]
+	public void AcceptedRequestsComeBackToTheAskerAsGifts()
+	{
+		StartGame();
+		LogIn();
+		Click("StatusBar/livesBlock");
+		Click("GetMoreLives/buttonAsk");
+		Click("AskForHelp/buttonSend");
+		Click("AskForHelp/buttonClose");
+		CheatsAndHelpers.SetLevelProgress(10);
+		Click("Map/level11");
+		Click("UnlockMoreLevelsAskFriends/buttonEnter");
+		Click("AskForHelp/buttonSend");
+		WaitForServer();
+
+		Assert.Equal(Localization.t("popup_messages_ask_life", "Anna"), AcceptBothMessagesAs(ben));
+		Assert.Equal(3, Main.user.lives);
+		Assert.Equal(0, Server.players[ben].episodes);
+
+		Assert.Equal(Localization.t("popup_messages_life", "Ben"), AcceptBothMessagesAs(me));
+		Assert.Equal(4, Main.user.lives);
+		Assert.Equal(new[] { 2 }, Main.user.unlockedEpisodes);
+		Assert.False(Shown("Map/episode2/lock"));
+	}
+
+	// Starts as the player on a device of his own with 3 lives and accepts the two messages; answers the first one's text.
+	string AcceptBothMessagesAs(string player)
+	{
+		Environment.SetEnvironmentVariable("FB_USER", player);
+		PlayerPrefs.DeleteAll();
+		Restart();
+		LogIn();
+		Main.user.lives = 3;
+		Click("StatusBar/messagesBlock");
+		string text = Text("Messages/itemsContainer/message0/tf_text");
+		Click("Messages/itemsContainer/message0/buttonAccept");
+		WaitForServer();
+		Click("Messages/itemsContainer/message1/buttonAccept");
+		WaitForServer();
+		return text;
+	}
 }

@@ -179,12 +179,12 @@ public class ShopAndFriendsTests : FreshUsersTest
 		LogIn();
 		Main.user.lives = 3;
 		Click("StatusBar/messagesBlock");
-		Assert.Equal(Localization.t("popup_messages_life", "Ben"), Text("Messages/itemsContainer/message0/tf_text"));
+		Assert.Equal(Localization.t("popup_messages_ask_life", "Ben"), Text("Messages/itemsContainer/message0/tf_text"));
 
 		Click("Messages/itemsContainer/message0/buttonAccept");
 		WaitForServer();
 		Assert.False(note.open);
-		Assert.Equal(4, Main.user.lives);
+		Assert.Equal(3, Main.user.lives);
 		Assert.Equal("0", Text("StatusBar/messagesBlock/textFieldValue"));
 	}
 
