@@ -54,6 +54,7 @@ public class Alert : Dialog {
 		tf_title.text = title;
 
 		buttonRetryIdle.gameObject.SetActive(onRetry != null);
+		buttonRetryIdle.onClick.RemoveAllListeners();
 		buttonRetryIdle.onClick.AddListener(onRetry);
 		DialogManager.ShowDialog(Instance);
 	}

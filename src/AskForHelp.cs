@@ -83,6 +83,8 @@ public class AskForHelp : Dialog
 			}
 		}
 
+		if (nIDs == 0)
+			return;
 		oIDs = oIDs.Remove (oIDs.Length - 1, 1);
 		ServerAPI.SendNotified (ServerData.test,  oIDs, 2, whatAsk, string.Empty, 0, string.Empty);
 		FacebookInterface.Instance.SendNotifications (oIDs);

@@ -95,6 +95,7 @@ public class AskFriendsNotConnect : Dialog
 	public override void DestroyDialog()
 	{
 		GameEvents.OnLocanizationChanged -= UpdateLocalization;
+		FacebookController.onConnectSuccess -= onConnectSuccess;
 		_instance = null;
 		base.DestroyDialog();
 	}

@@ -33,6 +33,10 @@ public class FacebookInterface
     private void OnInitComplete()
     {
         Debug.Log("FB.Init done, logged in: " + FB.IsLoggedIn);
+        if (FB.IsInitialized)
+            Welcome.Instance.OnInitialize();
+        else
+            Welcome.Instance.onInitFbFail();
     }
 
     /// <summary>
@@ -87,6 +91,9 @@ public class FacebookInterface
     {
         FB.Logout();
         ServerAPI.startGameCalled = false;
+        // The next login's sync adds the friends to the episode gates again.
+        foreach (EpisodeUnlockItem episode in Map.Instance.episodes)
+            episode.sids.Clear();
         Main.user.isLoggedOn = false;
         LocalStorage.Save();
     }

@@ -1,4 +1,5 @@
 // Stand-in for the Facebook SDK: signs in as a user read from a settings file (FB_USERS_FILE, FB_USER), answers /me and /me/friends, records app requests.
+// Init answers a frame later and fails when the users file can't be read; the session is kept across runs until Logout, in a file beside the prefs (PLAYERPREFS_FILE + ".fb").
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -38,25 +39,64 @@ public static class FB
 
     public static List<Request> requests = new List<Request>();
 
+    public static bool IsInitialized { get; private set; }
     public static bool IsLoggedIn { get; private set; }
     public static string UserId { get; private set; } = "";
 
     private static List<User> users = new List<User>();
 
-    public static void Init(Action onInitComplete)
+    private static string SessionFile
     {
-        onInitComplete();
+        get { return (Environment.GetEnvironmentVariable("PLAYERPREFS_FILE") ?? "playerprefs.json") + ".fb"; }
     }
 
-    public static void Login(string scope, FacebookDelegate callback)
+    private class Plugin : UnityEngine.MonoBehaviour
+    {
+        public Action onInitComplete;
+
+        private void Update()
+        {
+            Destroy(gameObject);
+            onInitComplete();
+        }
+    }
+
+    public static void Init(Action onInitComplete)
+    {
+        IsInitialized = ReadUsers();
+        string session = File.Exists(SessionFile) ? File.ReadAllText(SessionFile) : "";
+        IsLoggedIn = IsInitialized && users.Exists(u => u.id == session);
+        UserId = IsLoggedIn ? session : "";
+        new UnityEngine.GameObject("FB").AddComponent<Plugin>().onInitComplete = onInitComplete;
+    }
+
+    private static bool ReadUsers()
     {
         string path = Environment.GetEnvironmentVariable("FB_USERS_FILE");
         if (string.IsNullOrEmpty(path))
             path = Path.Combine(AppContext.BaseDirectory, "fb_users.json");
-        JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
-        users = JsonSerializer.Deserialize<Dictionary<string, List<User>>>(File.ReadAllText(path), options)["users"];
+        try
+        {
+            JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
+            users = JsonSerializer.Deserialize<Dictionary<string, List<User>>>(File.ReadAllText(path), options)["users"];
+            return true;
+        }
+        catch (Exception e)
+        {
+            UnityEngine.Debug.Log("FB: cannot read " + path + ": " + e.Message);
+            return false;
+        }
+    }
 
-        string id = Environment.GetEnvironmentVariable("FB_USER");
+    public static void Login(string scope, FacebookDelegate callback)
+    {
+        if (!ReadUsers())
+        {
+            callback(new FBResult("", "users file not read"));
+            return;
+        }
+
+        string id = IsLoggedIn ? UserId : Environment.GetEnvironmentVariable("FB_USER");
         User user = string.IsNullOrEmpty(id) ? users[0] : users.Find(u => u.id == id);
         if (user == null)
         {
@@ -67,6 +107,7 @@ public static class FB
         }
         IsLoggedIn = true;
         UserId = user.id;
+        File.WriteAllText(SessionFile, user.id);
         UnityEngine.Debug.Log("FB: logged in as " + user.id);
         callback(new FBResult(JsonSerializer.Serialize(new { user_id = user.id }), null));
     }
@@ -75,6 +116,7 @@ public static class FB
     {
         IsLoggedIn = false;
         UserId = "";
+        File.Delete(SessionFile);
     }
 
     public static void API(string query, HttpMethod method, FacebookDelegate callback)

@@ -28,10 +28,11 @@ public abstract class GameTest : IDisposable
 	{
 		PlayerPrefs.DeleteAll();
 		Environment.SetEnvironmentVariable("FB_USER", null);
+		FB.Logout();
 		Fresh();
 	}
 
-	// What a new run of the app starts with: an empty scene and static state; the saved data stays.
+	// What a new run of the app starts with: an empty scene and static state; the saved data (and the sign-in session) stays.
 	static void Fresh()
 	{
 		Engine.Reset();
@@ -60,7 +61,6 @@ public abstract class GameTest : IDisposable
 		Globals.EndLevel = 1;
 		Globals.endGameInitialized = Globals.ShowAnimation = Globals.tutorialTapStep = Globals.gameStarted = false;
 		TaskManager.currentTask = null;
-		FB.Logout();
 		UnityEngine.Random.seed = 1;
 	}
 

@@ -149,6 +149,58 @@ public class ShopAndFriendsTests : FreshUsersTest
 	}
 
 	[Fact]
+	public void ReturningPlayerIsConnectedAndSyncedAtStartAndAsksFriends()
+	{
+		StartGame();
+		LogIn();
+		Note(ben, Booster.ITEM_GIFT_LIFE);
+		Restart();
+		WaitForServer();
+		WaitForServer();
+		WaitForServer();
+
+		Assert.False(Shown("Welcome"));
+		Assert.Equal("1", Text("StatusBar/messagesBlock/textFieldValue"));
+		Click("StatusBar/livesBlock");
+		Click("GetMoreLives/buttonAsk");
+		Assert.NotNull(Friend("Ben"));
+	}
+
+	[Fact]
+	public void SendWithNoShownFriendTickedSendsNothing()
+	{
+		OpenAskForLives();
+		Find("AskForHelp/tf_search").GetComponent<Text>().text = "nobody";
+		Frames(1);
+		Click("AskForHelp/buttonSend");
+
+		Assert.Empty(FB.requests);
+		Assert.True(Shown("AskForHelp"));
+	}
+
+	[Fact]
+	public void SecondLoginLeavesEachGateItsFriendsOnce()
+	{
+		Server.players[ben] = new GameServer.Player { episodes = 1 };
+		Server.players[clara] = new GameServer.Player { episodes = 1 };
+		StartGame();
+		LogIn();
+		Click("StatusBar/settings/buttonSettings");
+		Click("StatusBar/settings/settingsOn/buttonFacebook");
+		Click("FacebookLogout/buttonLogout");
+		Click("StatusBar/settings/buttonSettings");
+		Click("StatusBar/settings/settingsOn/buttonFacebook");
+		WaitForServer();
+		WaitForServer();
+		WaitForServer();
+		CheatsAndHelpers.SetLevelProgress(10);
+		Click("Map/level11");
+
+		Assert.Equal(new[] { ben, clara }, Map.Instance.episodes[0].sids);
+		Assert.True(Shown("UnlockMoreLevelsAskFriends"));
+	}
+
+	[Fact]
 	public void UnlockShowsPriceAndAvatarsAndBuysWithServerCoins()
 	{
 		Server.players[ben] = new GameServer.Player { episodes = 1 };
