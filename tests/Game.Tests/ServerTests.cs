@@ -192,6 +192,7 @@ public class ServerTests : FreshUsersTest
 	{
 		Environment.SetEnvironmentVariable("FB_USER", player);
 		PlayerPrefs.DeleteAll();
+		FB.Logout();
 		Restart();
 		LogIn();
 		Main.user.lives = 3;
