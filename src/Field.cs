@@ -23,6 +23,8 @@ public class Field : MonoBehaviour
 			DestroyCells();
 
 		Level.Initialize(levelId);
+		if (Tutorial.GetKey(Level.current.id) != -1)
+			Random.seed = Tutorial.GetKey(Level.current.id);
 		Scores.Initialize();
 		Globals.endGameInitialized = false;
 		Globals.state = State.PLAYING;
@@ -39,7 +41,7 @@ public class Field : MonoBehaviour
 			topIngradients[x] = -1;
 			freeColumns.Add(x);
 		}
-		if (Level.current.taskType == TaskManager.Type.COLLECT_ITEMS)
+		if (Level.current.taskType == TaskManager.Type.COLLECT_ITEMS && Level.current.board == null)
 		{
 			for (int k = 0; k < Level.current.ingradients.Length; k++)
 			{
@@ -67,6 +69,8 @@ public class Field : MonoBehaviour
 
 				if (y == 0 && topIngradients[x] >= 0)
 					PutBall(cell, CreateBall(-1, topIngradients[x]));
+				else if (Level.current.board != null)
+					PutBall(cell, CreateBall(Level.current.board[y][x] - '0', "fc".IndexOf(Level.current.board[y][x])));
 				else
 					PutBall(cell, CreateBall(StartColor(x, y), -1));
 			}
@@ -201,13 +205,13 @@ public class Field : MonoBehaviour
 			return;
 
 		Swap(ball, target);
-		GameEvents.OnBallSwapEnd(ball, target);
 
 		if (FindMatches().Count == 0)
 		{
 			Swap(ball, target);
 			return;
 		}
+		GameEvents.OnBallSwapEnd(ball, target);
 
 		Cascade();
 

@@ -49,6 +49,11 @@ public class Level
 
     public List<Vector2> glasses;
 
+    /// <summary>
+    /// The start board: rows from the top, one character a ball (a colour digit, 'f' fish, 'c' coconut); null for a random one.
+    /// </summary>
+    public List<string> board;
+
     public bool firstTime;
 
     public static void Initialize(int id)
@@ -117,6 +122,8 @@ public class LevelsData
             level.scoresStars = item["stars"].list.ConvertAll(star => (long)star.n).ToArray();
             level.ingradients = item["ingradients"].list.ConvertAll(count => (int)count.n).ToArray();
             level.glasses = item["glasses"].list.ConvertAll(cell => new Vector2(cell[0].n, cell[1].n));
+            if (item.HasField("board"))
+                level.board = item["board"].list.ConvertAll(row => row.str);
             levels.Add(level);
         }
     }

@@ -88,7 +88,7 @@ public class BoardTests : LevelTest
 	[Fact]
 	public void OutOfMovesSellsThreeMovesForCoinsAndQuitGivesUp()
 	{
-		Play(1);
+		Play(5, 4);
 		Main.user.coins = 100;
 		OutOfMoves();
 		Assert.Equal("Out of moves!", Text("LevelFailedIngame/OutOfMoves/tf_title"));

@@ -137,6 +137,47 @@ public class LevelFlowTests : GameTest
 		Assert.Same(Cell.GetBall(5, 4), Globals.field.allowedSwitches[0]);
 	}
 
+	// Level 1's tutorial played with only its shown swaps and a tap: each swap clears a line, then it ends by itself.
+	[Fact]
+	public void TutorialPlayedWithItsShownSwapsClearsALineAtEachSwapStep()
+	{
+		StartGame();
+		PlayLevel(1);
+		foreach (TutorialStep step in Tutorial.Instance.steps[0])
+		{
+			Assert.True(step.gameObject.activeSelf);
+			if (step.tapStep)
+			{
+				Click("Tutorial/popupBG");
+				continue;
+			}
+			long score = Scores.current;
+			Ball a = Cell.GetBall(step.allowedSwitch[0]), b = Cell.GetBall(step.allowedSwitch[1]);
+			Engine.Drag(a.gameObject, b.gameObject);
+			Frames(2);
+			Assert.True(!a || !b);
+			Assert.True(Scores.current > score);
+		}
+		Assert.False(Shown("Tutorial"));
+		Assert.Single(Main.user.tutorial);
+	}
+
+	// The shown swap that makes no line goes back, and its step waits on.
+	[Fact]
+	public void TutorialSwapThatGoesBackDoesNotEndTheStep()
+	{
+		StartGame();
+		PlayLevel(1);
+		for (int x = 0; x < GameConfig.FIELD_SIZE; x++)
+			for (int y = 0; y < GameConfig.FIELD_SIZE; y++)
+				Cell.GetBall(x, y).color = (x + 2 * y) % 5;
+		Ball a = Cell.GetBall(5, 5);
+		Engine.Drag(a.gameObject, Cell.GetBall(5, 4).gameObject);
+		Frames(2);
+		Assert.Same(a, Cell.GetBall(5, 5));
+		Assert.True(Shown("Tutorial/tutorial1_1"));
+	}
+
 	// Skipping on a tap step ends the tutorial for good: its 5 s timeout must not bring it back.
 	[Fact]
 	public void SkipOnATapStepLeavesTheBoardFree()
