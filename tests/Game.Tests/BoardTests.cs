@@ -107,7 +107,7 @@ public class BoardTests : LevelTest
 	[Fact]
 	public void OutOfMovesSellsThreeMovesAtAPriceGrowingToTripleTooFewCoinsOpenTheBankAndQuitGivesUp()
 	{
-		Play(1);
+		Play(5, 4);
 		Main.user.coins = 200;
 		foreach (int price in new[] { 20, 40, 60, 60 })
 		{
