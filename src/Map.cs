@@ -70,21 +70,20 @@ public class Map : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A level is locked when some gate before it (k >= 1) leads to an episode not yet unlocked.
+	/// True while the player's progress stands at a gate (k >= 1) whose episode is still locked.
 	/// </summary>
-	private bool IsBehindLockedGate(int level)
+	private bool IsAtLockedGate()
 	{
-		for (int k = 1; k < episodeEndLevels.Count; k++)
-		{
-			if (level > episodeEndLevels[k] && !Main.user.unlockedEpisodes.Contains(k + 1))
-				return true;
-		}
-		return false;
+		int k = episodeEndLevels.IndexOf(Main.user.levelsHistory.Count);
+		return k >= 1 && !Main.user.unlockedEpisodes.Contains(k + 1);
 	}
 
+	/// <summary>
+	/// Played levels stay playable; the next one is, unless a locked gate stands before it.
+	/// </summary>
 	private bool IsPlayable(int level)
 	{
-		return level <= Main.user.levelsHistory.Count + 1 && !IsBehindLockedGate(level);
+		return level <= Main.user.levelsHistory.Count || level == Main.user.levelsHistory.Count + 1 && !IsAtLockedGate();
 	}
 
 	/// <summary>
@@ -92,8 +91,7 @@ public class Map : MonoBehaviour
 	/// </summary>
 	private bool IsNextAtLockedGate(int level)
 	{
-		return level == Main.user.levelsHistory.Count + 1 && level <= GameConfig.LEVELS_COUNT
-			&& episodeEndLevels.IndexOf(level - 1) >= 1 && IsBehindLockedGate(level);
+		return level == Main.user.levelsHistory.Count + 1 && level <= GameConfig.LEVELS_COUNT && IsAtLockedGate();
 	}
 
 	private void OnLevelClick(int level)
@@ -176,11 +174,12 @@ public class Map : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Scrolls the map so that the chip of level is in view.
+	/// Scrolls the map so that the chip of the next level to play after level completed levels is
+	/// in view.
 	/// </summary>
 	public void SetFocus(int level)
 	{
-		level = Mathf.Clamp(level, 1, chips.Count);
+		level = Mathf.Clamp(level + 1, 1, chips.Count);
 		Vector3 position = transform.localPosition;
 		position.y = -chips[level - 1].gameObject.transform.localPosition.y;
 		transform.localPosition = position;

@@ -104,6 +104,30 @@ public class MapAndLivesTests : GameTest
 		Assert.Equal("Level 3", Text("LevelStart/tfLevel"));
 	}
 
+	// Progress past a gate whose episode is still locked (12 levels, episode 2 locked): only the gate the player stands at locks.
+	[Fact]
+	public void ProgressPastALockedGateStaysPlayable()
+	{
+		Main.user.levelsHistory = History(12);
+		StartGame();
+		Click("Welcome/buttonNothanksIdle");
+		Assert.True(Shown("Map/level14/lock"));
+		Click("Map/level13");
+		Assert.Equal("Level 13", Text("LevelStart/tfLevel"));
+		Click("LevelStart/buttonClose");
+		Click("Map/level11");
+		Assert.Equal("Level 11", Text("LevelStart/tfLevel"));
+	}
+
+	// Five levels done: the map opens on level 6, the first chip of the second row.
+	[Fact]
+	public void MapOpensOnTheNextLevel()
+	{
+		Main.user.levelsHistory = History(5);
+		StartGame();
+		Assert.Equal(-Find("Map/level6").transform.localPosition.y, Find("Map").transform.localPosition.y);
+	}
+
 	// The second gate: with episode 2 open, level 16 waits for episode 3, which coins unlock.
 	[Fact]
 	public void EpisodeGateLocksAndUnlocksTheMap()
