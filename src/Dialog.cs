@@ -57,6 +57,7 @@ public class Dialog : MonoBehaviour
 	public virtual void Show()
 	{
 		gameObject.SetActive(true);
+		OnScreenSizeChanged();
 	}
 
 	public virtual void OnHide()

@@ -42,7 +42,7 @@ public class Tutorial : Dialog
         }
     }
 
-    public float width;   
+    public float width = 640;   
 
     /// <summary>
     /// Left empty; all setup happens in Initialize, which also sets _instance.
