@@ -170,13 +170,35 @@ namespace UnityEngine
 			{
 				Behaviour b = c as Behaviour;
 				if (b != null && !b.awoken && !b.destroyed && go.activeInHierarchy)
-				{
-					b.awoken = true;
-					Send(b, "Awake");
-				}
+					Awake(b);
 			}
 			foreach (Transform child in go.transform.children.ToArray())
 				Wake(child.gameObject);
+		}
+
+		// Awake; then a child made for a null field goes when no field points into it any more.
+		internal static void Awake(Behaviour b)
+		{
+			b.awoken = true;
+			Send(b, "Awake");
+			foreach (GameObject child in b.made)
+				if (!SerializedFields(b.GetType()).Exists(f => Into(f.GetValue(b), child)))
+					Object.DestroyImmediate(child);
+			b.made.Clear();
+		}
+
+		static bool Into(object value, GameObject child)
+		{
+			IList list = value as IList;
+			if (list != null)
+			{
+				foreach (object item in list)
+					if (Into(item, child))
+						return true;
+				return false;
+			}
+			GameObject go = value is Component ? ((Component)value).gameObject : value as GameObject;
+			return (object)go != null && go.transform.IsChildOf(child.transform);
 		}
 
 		internal static void Kill(GameObject go)
@@ -264,10 +286,21 @@ namespace UnityEngine
 			if (type == typeof(TextAsset))
 				return Resources.Text(owner.GetType().Name + "." + name);
 			if (type == typeof(GameObject))
-				return owner.transform.FindChild(name).gameObject;
+				return Child(owner, name);
 			if (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !populating.Exists(t => type.IsAssignableFrom(t)))
-				return owner.transform.FindChild(name).gameObject.GetComponent(type);
+				return Child(owner, name).GetComponent(type);
 			return null;
+		}
+
+		static GameObject Child(Component owner, string name)
+		{
+			Transform child = owner.transform.children.Find(t => t.name == name);
+			if (child != null)
+				return child.gameObject;
+			GameObject made = owner.transform.FindChild(name).gameObject;
+			if (owner is Behaviour)
+				((Behaviour)owner).made.Add(made);
+			return made;
 		}
 	}
 

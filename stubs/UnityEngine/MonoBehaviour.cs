@@ -9,6 +9,8 @@ namespace UnityEngine
 		public bool enabled = true;
 		internal bool awoken;
 		internal bool started;
+		// The children Populate made for its null fields, until Awake has run.
+		internal readonly List<GameObject> made = new List<GameObject>();
 	}
 
 	public class MonoBehaviour : Behaviour

@@ -273,10 +273,7 @@ namespace UnityEngine
 			Engine.Populate(c);
 			Behaviour b = c as Behaviour;
 			if (b != null && activeInHierarchy)
-			{
-				b.awoken = true;
-				Engine.Send(b, "Awake");
-			}
+				Engine.Awake(b);
 			return c;
 		}
 
