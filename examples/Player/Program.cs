@@ -126,10 +126,49 @@ public static class Program
 
 	static bool Find(string[] w, int i, out GameObject found)
 	{
-		found = w.Length > i ? Engine.Find(w[i]) : null;
+		found = w.Length > i ? Find(w[i]) : null;
 		if (found == null)
 			Say("no such object: " + (w.Length > i ? w[i] : ""));
 		return found != null;
+	}
+
+	// A root and its descendants by names ("a/b"), where "NAME#k" is the k-th of the siblings named NAME.
+	static GameObject Find(string path)
+	{
+		List<GameObject> level = Engine.Roots;
+		GameObject found = null;
+		foreach (string part in path.Split('/'))
+		{
+			int hash = part.LastIndexOf('#'), k;
+			if (hash <= 0 || !int.TryParse(part.Substring(hash + 1), out k))
+			{
+				hash = part.Length;
+				k = 1;
+			}
+			string name = part.Substring(0, hash);
+			List<GameObject> named = level.FindAll(go => go.name == name);
+			if (k < 1 || k > named.Count)
+				return null;
+			found = named[k - 1];
+			level = new List<GameObject>();
+			foreach (Transform child in found.transform)
+				level.Add(child.gameObject);
+		}
+		return found;
+	}
+
+	// Names for a list of siblings: the second and later of one name get "#2", "#3"...
+	static List<string> Names(List<GameObject> siblings)
+	{
+		Dictionary<string, int> seen = new Dictionary<string, int>();
+		List<string> names = new List<string>();
+		foreach (GameObject go in siblings)
+		{
+			int n = seen.GetValueOrDefault(go.name) + 1;
+			seen[go.name] = n;
+			names.Add(n == 1 ? go.name : go.name + "#" + n);
+		}
+		return names;
 	}
 
 	static void Say(string text)
@@ -149,8 +188,9 @@ public static class Program
 			Walk(under, path, sb, texts, buttons, toggles);
 		else
 		{
-			foreach (GameObject root in Engine.Roots)
-				Walk(root, root.name, sb, texts, buttons, toggles);
+			List<string> names = Names(Engine.Roots);
+			for (int i = 0; i < names.Count; i++)
+				Walk(Engine.Roots[i], names[i], sb, texts, buttons, toggles);
 			Board(sb);
 		}
 		screen.WriteLine(sb.ToString());
@@ -186,8 +226,12 @@ public static class Program
 				sb.Append(" \"").Append(text.text.Replace("\n", "\\n")).Append('"');
 			sb.AppendLine();
 		}
+		List<GameObject> children = new List<GameObject>();
 		foreach (Transform child in go.transform)
-			Walk(child.gameObject, path + "/" + child.name, sb, texts, buttons, toggles);
+			children.Add(child.gameObject);
+		List<string> names = Names(children);
+		for (int i = 0; i < names.Count; i++)
+			Walk(children[i], path + "/" + names[i], sb, texts, buttons, toggles);
 	}
 
 	// Rows y = 0 (top) down: the ball's kind (1..6, F fish, C coconut, . none), then # for a glass.
