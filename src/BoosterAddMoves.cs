@@ -20,6 +20,7 @@ public class BoosterAddMoves : Booster
 	public override void activate()
 	{
 		base.activate();
-		GameEvents.OnAddMovesAnimationPlay();
+		// Next frame: MovesTextField subscribes in its Start, which a HUD just shown has not run yet.
+		SimpleTimer.SetTimeout(() => GameEvents.OnAddMovesAnimationPlay(), 0);
 	}
 }

@@ -19,6 +19,8 @@ public class BoosterLolipop : Booster
 
 	public override void activate()
 	{
+		if (isActive)
+			return;
 		base.activate();
 		isActive = true;
 		MainGame.Instance.SetActivatedBooster(this);

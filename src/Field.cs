@@ -166,7 +166,9 @@ public class Field : MonoBehaviour
 
 	private bool CanPlay()
 	{
-		return Globals.gameStarted && !Globals.endGameInitialized && Globals.state == State.PLAYING && !Globals.tutorialTapStep;
+		// LevelFailedIngame (the Quit panel too) is modal.
+		return Globals.gameStarted && !Globals.endGameInitialized && Globals.state == State.PLAYING && !Globals.tutorialTapStep
+			&& FindObjectOfType<LevelFailedIngame>() == null;
 	}
 
 	internal void OnBallDown(Ball ball)
@@ -233,6 +235,7 @@ public class Field : MonoBehaviour
 		RemoveBalls(new List<Ball> { ball });
 		FallAndFill();
 		Cascade();
+		GameEvents.OnMoveEnd();
 	}
 
 	private void Cascade()

@@ -119,6 +119,8 @@ public class LevelsData
             level.glasses = item["glasses"].list.ConvertAll(cell => new Vector2(cell[0].n, cell[1].n));
             levels.Add(level);
         }
+        // Held until a level is initialized, so Level.current is never null.
+        Level.current = levels[0];
     }
 
     public static Level GetLevel(int id)

@@ -188,6 +188,7 @@ public class LevelStart : Dialog
 			
 			List<Booster> bList = Booster.GetUnlockedBoosters(Level.current.taskType, true);
 			float boosterHeight = 110f;
+			selectedBoosters = new List<Booster>();
 			// Clears icons left over from an earlier opening so that they are not duplicated.
 			foreach (Transform child in boosters.transform)
             {

@@ -31,7 +31,8 @@ public class TaskCollectItems : Task
 	{
 		base.CheckTaskDone();
 		UpdateCounts();
-		isDone = true;
+		// The goal and the first star's score, as the banner asks.
+		isDone = Scores.current >= scores;
 		for (int k = 0; k < Level.current.ingradients.Length; k++)
 			if (Level.current.ingradients[k] > 0)
 				isDone = false;

@@ -35,6 +35,8 @@ public static class GameScene
 
 		AddMovesTextField(mainGame);
 		AddMovesTextField(mainGameVertical);
+		// The portrait star marker's lit star starts hidden; SetScore shows it.
+		mainGameVertical.scoresStarsObject.transform.Find("star").gameObject.SetActive(false);
 
 		foreach (GameObject root in roots)
 			root.SetActive(true);

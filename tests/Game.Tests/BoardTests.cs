@@ -298,4 +298,92 @@ public class BoardTests : LevelTest
 				}
 		return false;
 	}
+
+	// A lollipop used through its in-game icon on the ball.
+	void Lollipop(Ball ball)
+	{
+		Click(BoosterLolipop.instance.item.gameObject);
+		Engine.Drag(ball.gameObject, ball.gameObject);
+		Frames(2);
+	}
+
+	[Fact]
+	public void NoLivesSavedOpensGetMoreLivesAtTheFirstStartOfARun()
+	{
+		StartGame();
+		Main.user.lives = 0;
+		Main.user.lastLifeAddedTime = Main.GetUnixTime();
+		LocalStorage.Save();
+		Level.current = null;
+		Restart();
+		Click("Welcome/buttonNothanksIdle");
+		Click("Map/level1");
+		Assert.True(Shown("GetMoreLives"));
+	}
+
+	[Fact]
+	public void ExtraMovesPickedAtLevelStartAddThreeOnTheFirstPlayOfARun()
+	{
+		StartGame();
+		Main.user.levelsHistory.AddRange(new long[] { 100, 100, 100, 100, 100 });
+		Main.user.tutorial.Add(1);
+		BoosterAddMoves.instance.count = 1;
+		Click("Welcome/buttonNothanksIdle");
+		Click("Map/level1");
+		Click(BoosterAddMoves.instance.item.gameObject);
+		Click("LevelStart/buttonPlay");
+		Frames(6);
+		Assert.Equal(23, Level.moves);
+		Assert.Equal(0, BoosterAddMoves.instance.count);
+	}
+
+	[Fact]
+	public void LollipopIsSpentOnceAndTheLastGlassItBreaksEndsTheLevel()
+	{
+		Play(5, 4);
+		BoosterLolipop.instance.count = 9;
+		Scores.current = 1500;
+		int used = 0;
+		foreach (Vector2 cell in Level.current.glasses)
+			if (Cell.GetGlass((int)cell.x, (int)cell.y) != null)
+			{
+				// The icon twice: the second click, while active, spends none.
+				Click(BoosterLolipop.instance.item.gameObject);
+				Lollipop(Cell.GetBall(cell));
+				used++;
+			}
+		Assert.Equal(9 - used, BoosterLolipop.instance.count);
+		Assert.Equal(25, Level.moves);
+		Assert.True(Shown("LevelEndAnimation/catWin"));
+	}
+
+	[Fact]
+	public void NoSwapWhileTheQuitPanelIsOpen()
+	{
+		Play(1);
+		Click("MainGame/menu/buttonExit");
+		MakeMove();
+		Assert.Equal(20, Level.moves);
+		Assert.Equal(0, Scores.current);
+	}
+
+	[Fact]
+	public void GlassesLevelIsWonWithTheFirstStarsScoreToo()
+	{
+		Play(5, 4);
+		BoosterLolipop.instance.count = 9;
+		foreach (Vector2 cell in Level.current.glasses)
+			if (Cell.GetGlass((int)cell.x, (int)cell.y) != null)
+			{
+				Scores.current = 0;
+				Lollipop(Cell.GetBall(cell));
+			}
+		Scores.current = 0;
+		MakeMove();
+		Assert.False(Shown("LevelEndAnimation/catWin"));
+
+		Scores.current = 1500;
+		MakeMove();
+		Assert.True(Shown("LevelEndAnimation/catWin"));
+	}
 }
