@@ -126,6 +126,8 @@ public class LevelsData
                 level.board = item["board"].list.ConvertAll(row => row.str);
             levels.Add(level);
         }
+        // Held until a level is initialized, so Level.current is never null.
+        Level.current = levels[0];
     }
 
     public static Level GetLevel(int id)
