@@ -298,7 +298,6 @@ public class BoardTests : LevelTest
 		Main.user.lives = 0;
 		Main.user.lastLifeAddedTime = Main.GetUnixTime();
 		LocalStorage.Save();
-		Level.current = null;
 		Restart();
 		Click("Welcome/buttonNothanksIdle");
 		Click("Map/level1");

@@ -61,6 +61,7 @@ public abstract class GameTest : IDisposable
 		Globals.EndLevel = 1;
 		Globals.endGameInitialized = Globals.ShowAnimation = Globals.tutorialTapStep = Globals.gameStarted = false;
 		TaskManager.currentTask = null;
+		Level.current = null;
 		UnityEngine.Random.seed = 1;
 	}
 
