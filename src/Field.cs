@@ -23,8 +23,9 @@ public class Field : MonoBehaviour
 			DestroyCells();
 
 		Level.Initialize(levelId);
-		if (Tutorial.GetKey(Level.current.id) != -1)
-			Random.seed = Tutorial.GetKey(Level.current.id);
+		int key = Tutorial.GetKey(Level.current.id);
+		if (key != -1)
+			Random.seed = key;
 		Scores.Initialize();
 		Globals.endGameInitialized = false;
 		Globals.state = State.PLAYING;

@@ -126,35 +126,10 @@ public static class Program
 
 	static bool Find(string[] w, int i, out GameObject found)
 	{
-		found = w.Length > i ? Find(w[i]) : null;
+		found = w.Length > i ? Engine.Find(w[i]) : null;
 		if (found == null)
 			Say("no such object: " + (w.Length > i ? w[i] : ""));
 		return found != null;
-	}
-
-	// A root and its descendants by names ("a/b"), where "NAME#k" is the k-th of the siblings named NAME.
-	static GameObject Find(string path)
-	{
-		List<GameObject> level = Engine.Roots;
-		GameObject found = null;
-		foreach (string part in path.Split('/'))
-		{
-			int hash = part.LastIndexOf('#'), k;
-			if (hash <= 0 || !int.TryParse(part.Substring(hash + 1), out k))
-			{
-				hash = part.Length;
-				k = 1;
-			}
-			string name = part.Substring(0, hash);
-			List<GameObject> named = level.FindAll(go => go.name == name);
-			if (k < 1 || k > named.Count)
-				return null;
-			found = named[k - 1];
-			level = new List<GameObject>();
-			foreach (Transform child in found.transform)
-				level.Add(child.gameObject);
-		}
-		return found;
 	}
 
 	// Names for a list of siblings: the second and later of one name get "#2", "#3"...

@@ -99,19 +99,27 @@ namespace UnityEngine
 				Send(b, "OnApplicationPause", paused);
 		}
 
-		// A root and its descendants by names ("a/b"); null when missing.
+		// A root and its descendants by names ("a/b"), where "NAME#k" is the k-th of the siblings named NAME; null when missing.
 		public static GameObject Find(string path)
 		{
-			string[] names = path.Split('/');
-			foreach (GameObject root in Roots)
+			List<Transform> level = Roots.ConvertAll(root => root.transform);
+			Transform found = null;
+			foreach (string part in path.Split('/'))
 			{
-				Transform t = root.name == names[0] ? root.transform : null;
-				for (int i = 1; i < names.Length && t != null; i++)
-					t = t.children.Find(child => child.name == names[i]);
-				if (t != null)
-					return t.gameObject;
+				int hash = part.LastIndexOf('#'), k;
+				if (hash <= 0 || !int.TryParse(part.Substring(hash + 1), out k))
+				{
+					hash = part.Length;
+					k = 1;
+				}
+				string name = part.Substring(0, hash);
+				List<Transform> named = level.FindAll(t => t.name == name);
+				if (k < 1 || k > named.Count)
+					return null;
+				found = named[k - 1];
+				level = found.children;
 			}
-			return null;
+			return found.gameObject;
 		}
 
 		// Empties the scene for the next test; PlayerPrefs are kept.
