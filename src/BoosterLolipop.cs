@@ -33,8 +33,8 @@ public class BoosterLolipop : Booster
 		if (ball.ingradient >= 0)
 			return;
 		isActive = false;
-		Globals.field.Blow(ball);
 		MainGame.Instance.UnsetActivatedBooster(this);
 		MainGame.Instance.SetBoosterInfo(false);
+		Globals.field.Blow(ball);
 	}
 }

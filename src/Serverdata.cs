@@ -272,11 +272,11 @@ public class ServerData
             
             messageEntities.Add(message);
 
-            if (message.type == Booster.ITEM_GIFT_LIFE)
+            if (message.item == Booster.ITEM_GIFT_LIFE)
             {
                 EventAnalysis.flurryController.SimpleEvent(EventAnalysis._Ask_life_reсeived);
             }
-            if (message.type == Booster.ITEM_OPEN_EPISODE )
+            if (message.item == Booster.ITEM_OPEN_EPISODE )
             {
                 EventAnalysis.flurryController.SimpleEvent(EventAnalysis._Ask_unlock_reсeived);
             }

@@ -133,7 +133,7 @@ public class Welcome : Dialog {
     {
         Debug.Log ("Init Fb fail");
         // Passes Connect as the alert's callback, so the alert can start the login again.
-        Alert.Instance.ShowMessage ("Error", "Fail connect to Facebook", Connect);
+        Alert.Instance.ShowMessage ("Fail connect to Facebook", "Error", Connect);
     }
 
     void Play()

@@ -35,7 +35,8 @@ public static class GameScene
 
 		AddMovesTextField(mainGame);
 		AddMovesTextField(mainGameVertical);
-		// The portrait star marker's lit star starts hidden; SetScore shows it.
+		// A star marker's lit star starts hidden; SetScore shows it.
+		mainGame.scoresStarsObject.transform.Find("star").gameObject.SetActive(false);
 		mainGameVertical.scoresStarsObject.transform.Find("star").gameObject.SetActive(false);
 
 		foreach (GameObject root in roots)

@@ -190,9 +190,13 @@ public static class Program
 		bool hasText = texts.TryGetValue(go, out text) && !string.IsNullOrEmpty(text.text);
 		bool hasButton = buttons.TryGetValue(go, out button);
 		bool hasToggle = toggles.TryGetValue(go, out toggle);
-		if (hasText || hasButton || hasToggle)
+		// A score marker's lit star, which has no text.
+		bool isStar = go.name == "star";
+		if (hasText || hasButton || hasToggle || isStar)
 		{
 			sb.Append(path);
+			if (isStar)
+				sb.Append(" [star]");
 			if (hasButton)
 				sb.Append(button.interactable ? " [button]" : " [button, not interactable]");
 			if (hasToggle)

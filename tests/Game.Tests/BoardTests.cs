@@ -239,6 +239,19 @@ public class BoardTests : LevelTest
 	}
 
 	[Fact]
+	public void LollipopThatReachesAStarLightsItsPortraitMarker()
+	{
+		Screen.SetResolution(640, 1136, false);
+		Play(4, 5);
+		BoosterLolipop.instance.count = 1;
+		Scores.current = Level.current.scoresStars[0] - 1;
+		Click(BoosterLolipop.instance.item2.gameObject);
+		Engine.Drag(Cell.GetBall(3, 3).gameObject, Cell.GetBall(3, 3).gameObject);
+		Frames(2);
+		Assert.True(MainGameVertical.Instance.starsList[0].transform.Find("star").gameObject.activeSelf);
+	}
+
+	[Fact]
 	public void CheatsSetAndResetProgress()
 	{
 		StartGame();
