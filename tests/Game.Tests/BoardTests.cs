@@ -245,9 +245,7 @@ public class BoardTests : LevelTest
 		Play(4, 5);
 		BoosterLolipop.instance.count = 1;
 		Scores.current = Level.current.scoresStars[0] - 1;
-		Click(BoosterLolipop.instance.item2.gameObject);
-		Engine.Drag(Cell.GetBall(3, 3).gameObject, Cell.GetBall(3, 3).gameObject);
-		Frames(2);
+		Lollipop(Cell.GetBall(3, 3), BoosterLolipop.instance.item2);
 		Assert.True(MainGameVertical.Instance.starsList[0].transform.Find("star").gameObject.activeSelf);
 	}
 
@@ -296,10 +294,10 @@ public class BoardTests : LevelTest
 		return false;
 	}
 
-	// A lollipop used through its in-game icon on the ball.
-	void Lollipop(Ball ball)
+	// A lollipop used through its in-game icon (the landscape HUD's unless given) on the ball.
+	void Lollipop(Ball ball, BoosterIcon icon = null)
 	{
-		Click(BoosterLolipop.instance.item.gameObject);
+		Click((icon ?? BoosterLolipop.instance.item).gameObject);
 		Engine.Drag(ball.gameObject, ball.gameObject);
 		Frames(2);
 	}
