@@ -221,7 +221,7 @@ public class AppUser {
         // going through lives schedules the next one.
         Int32 livesToAdd = (Main.GetUnixTime() + 2 - lastLifeAddedTime) / GameConfig.LIFE_RESTORE_TIME;
         Debug.Log ("delta=" + ((Main.GetUnixTime() + 2 - lastLifeAddedTime) / GameConfig.LIFE_RESTORE_TIME));
-        lastLifeAddedTime = Main.GetUnixTime();
+        lastLifeAddedTime += livesToAdd * GameConfig.LIFE_RESTORE_TIME;
         lives += livesToAdd;
 
         LocalStorage.Save();

@@ -19,6 +19,8 @@ public class BoosterBlocked : MonoBehaviour
 	
 	public Button buttonClose;
 	public Text tf_title;
+
+	private int lockedLevelID;
 	
 	public void Awake()
 	{
@@ -30,6 +32,11 @@ public class BoosterBlocked : MonoBehaviour
 		UpdateLocalization();
 	}
 
+	void OnDestroy()
+	{
+		GameEvents.OnLocanizationChanged -= UpdateLocalization;
+	}
+
 	public void Hide()
 	{
 		gameObject.SetActive(false);
@@ -37,6 +44,7 @@ public class BoosterBlocked : MonoBehaviour
 
 	public void InitInfo(bool locked, int levelID)
 	{
+		lockedLevelID = locked ? levelID : 0;
 		if (locked)
 		{
 			tf_hint.text = Localization.t("boosterBlocked_hint_locked", levelID);
@@ -53,7 +61,7 @@ public class BoosterBlocked : MonoBehaviour
 	{
 
 		tf_title.text = Localization.t("boosterBlocked_title");
-		tf_hint.text = Localization.t("boosterBlocked_hint");
+		tf_hint.text = lockedLevelID > 0 ? Localization.t("boosterBlocked_hint_locked", lockedLevelID) : Localization.t("boosterBlocked_hint");
 
 	}
 }

@@ -55,11 +55,9 @@ public class LevelCompleted : Dialog {
 		// Index i holds the star shown for i+1 stars, which SetStars relies on.
 		stars = new GameObject[3]{star1, star2, star3};
 		buttonNextIdle.onClick.AddListener(OnButtonNextClick);
-		buttonClose.onClick.AddListener(HideHighScores);
 		base.Awake();
 		GameEvents.OnLocanizationChanged += UpdateLocalization;
 		UpdateLocalization();
-		buttonClose.onClick.AddListener(HideHighScores);
 	}
 
 	protected override void Start() {

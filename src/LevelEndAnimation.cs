@@ -56,7 +56,7 @@ public class LevelEndAnimation : Dialog {
 	}
 
 	public void UpdateLocalization () {
-		tf_title.text = Localization.t ("popup_faliled_title");
+		tf_title.text = Localization.t (catWin.gameObject.activeSelf ? "popup_congratulations_title" : "popup_faliled_title");
 	}
 
 	void Update () {

@@ -201,18 +201,16 @@ public class LevelStart : Dialog
                 RectTransform rect = bObject.GetComponent<RectTransform>();
                 LevelStartBoosterIcon item = bObject.GetComponent<LevelStartBoosterIcon>();
                 Vector3 pos = new Vector3();
-                // Layout uses a column step of 125 (110 + 15). When there are at least 3 boosters,
-                // the first row gives x = -125, 0, 125 before the sign flip, which becomes 125, 0,
-                // -125. For later rows, count % 3 / 2 uses integer division. With 5 boosters,
-                // index 3 gives -62.5 before the flip and index 4 gives 62.5, becoming 62.5 and
-                // -62.5.
-                if (i < BOOSTERS_IN_ROW && bList.Count >= BOOSTERS_IN_ROW)
+                // Layout uses a column step of 125 (110 + 15). Each full row gives x = -125, 0, 125
+                // before the sign flip, which becomes 125, 0, -125. A last row that is not full is
+                // centred on its own count: one icon at 0, two at -62.5 and 62.5 before the flip.
+                if (i < bList.Count - bList.Count % BOOSTERS_IN_ROW)
                 {
                     pos.x = (float)((boosterHeight + 15) * ((i % BOOSTERS_IN_ROW) - 1.5) + (boosterHeight + 15) / 2);
                 }
                 else
                 {
-                    pos.x = (boosterHeight + 15) * (i % BOOSTERS_IN_ROW - bList.Count % BOOSTERS_IN_ROW / 2) + (boosterHeight + 15) / 2;
+                    pos.x = (boosterHeight + 15) * (i % BOOSTERS_IN_ROW - bList.Count % BOOSTERS_IN_ROW / 2f) + (boosterHeight + 15) / 2;
                 }
                 pos.x *= -1;
                 // Row index i / 3 moves each row down by 110 from y = 55.
@@ -244,9 +242,7 @@ public class LevelStart : Dialog
 		else
 		{
 			GetMoreLives.Instance.InitInfo();
-			// Level.Initialize runs only in the other branch, so Level.current here is whichever
-			// level was initialized last.
-			EventAnalysis.flurryController.Events(EventAnalysis._NoLives, new string[] { "level", Level.current.id.ToString() });
+			EventAnalysis.flurryController.Events(EventAnalysis._NoLives, new string[] { "level", id.ToString() });
 		}
 	}
 

@@ -98,6 +98,7 @@ public class MainGame : Dialog
 	/// so that the icon is drawn above the dimming.
 	/// </summary>
 	private Image boosterShadow;
+	private bool sliding;
 	
 	public static MainGame Instance 
 	{ get
@@ -206,6 +207,15 @@ public class MainGame : Dialog
 		OnScreenSizeChanged();
 		GameEvents.OnLocanizationChanged += UpdateLocalization;
 		UpdateLocalization();
+	}
+
+	void OnDestroy()
+	{
+		GameEvents.OnScoresChange -= SetScore;
+		GameEvents.OnMovesChanged -= SetMoves;
+		GameEvents.OnGameInitialized -= OnGameInitializedHandler;
+		GameEvents.OnScreenSizeChanged -= OnScreenSizeChanged;
+		GameEvents.OnLocanizationChanged -= UpdateLocalization;
 	}
 	
 	/// <summary>
@@ -366,12 +376,12 @@ public class MainGame : Dialog
 		RectTransform tempPosRT = gameObject.GetComponent<RectTransform>();
 		tempPosRT.position = new Vector3(0,0,0);
 		
-		// The first show slides the panels in, and ShowAnimation then clears the flag, so later
+		// The first show slides the panels in once, and ShowAnimation then clears the flag, so later
 		// calls from screen-size changes place them directly. The coroutine runs on Globals.field,
 		// so deactivating this panel does not stop it.
-		if (Globals.ShowAnimation)
+		if (Globals.ShowAnimation && !sliding)
 			Globals.field.StartCoroutine(ShowAnimation());
-		else
+		else if (!Globals.ShowAnimation)
 		{
 			boosters.GetComponent<RectTransform>().anchoredPosition = new Vector3(-37, 120, 0);
 			info.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, -240);
@@ -386,6 +396,7 @@ public class MainGame : Dialog
 	/// </summary>
 	private IEnumerator ShowAnimation()
 	{
+		sliding = true;
 		RectTransform boostRect = boosters.GetComponent<RectTransform>();
 		boostRect.anchoredPosition = new Vector2(-37, 400);
 		RectTransform infoRect = info.GetComponent<RectTransform>();
@@ -402,6 +413,7 @@ public class MainGame : Dialog
 			yield return null;
 		}
 		infoRect.anchoredPosition = new Vector2(0, -240);
+		sliding = false;
 		Globals.ShowAnimation = false;
 	}
 

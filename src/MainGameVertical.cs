@@ -100,6 +100,7 @@ public class MainGameVertical : Dialog {
 	/// Mirrors the last SetShadow call; while true, SetScore reveals no stars.
 	/// </summary>
 	public bool shadowActive = false;
+	private bool sliding;
 	
 	// Инициализация
 	public override void Awake ()
@@ -174,6 +175,14 @@ public class MainGameVertical : Dialog {
 		
 		GameEvents.OnLocanizationChanged += UpdateLocalization;
 		UpdateLocalization ();
+	}
+
+	void OnDestroy () {
+		GameEvents.OnScoresChange -= SetScore;
+		GameEvents.OnMovesChanged -= SetMoves;
+		GameEvents.OnGameInitialized -= OnGameInitializedHandler;
+		GameEvents.OnScreenSizeChanged -= OnScreenSizeChanged;
+		GameEvents.OnLocanizationChanged -= UpdateLocalization;
 	}
 
 	//==========================
@@ -307,7 +316,7 @@ public class MainGameVertical : Dialog {
 			gameObject.transform.position = new Vector3(posX, posY, 0);
 			boosters.GetComponent<RectTransform> ().anchoredPosition = new Vector2 (0, 0);
 			info.GetComponent<RectTransform> ().anchoredPosition = new Vector2 (0, 0);
-		} else {
+		} else if (!sliding) {
 			// Running on Globals.field keeps the slide going even if OnScreenSizeChanged
 			// deactivates this object.
 			Globals.field.StartCoroutine(ShowAnimation());
@@ -315,6 +324,7 @@ public class MainGameVertical : Dialog {
 	}
 	
 	IEnumerator ShowAnimation() {
+		sliding = true;
 		RectTransform boostRect = boosters.GetComponent<RectTransform> ();
 		boostRect.anchoredPosition = new Vector2 (0, 200);
 		
@@ -334,6 +344,7 @@ public class MainGameVertical : Dialog {
 			yield return null;
 		}
 		infoRect.anchoredPosition = new Vector2 (0, 0);
+		sliding = false;
 		// Clearing the flag makes later setPosition calls, such as those on resize, place the
 		// panels at once without replaying the slide.
 		Globals.ShowAnimation = false;

@@ -14,6 +14,10 @@ public class MovesTextField : MonoBehaviour {
         GameEvents.OnAddMovesAnimationPlay += OnAddMovesAnimationPlayHandler;
     }
 
+    void OnDestroy() {
+        GameEvents.OnAddMovesAnimationPlay -= OnAddMovesAnimationPlayHandler;
+    }
+
 	void Update () {}
 	
     public void OnAnimationPike() {

@@ -81,7 +81,6 @@ public class ServerAPI
         if(changeUser)
         {
             result = string.Empty;
-            changeUser = false;
         }
 
         Dictionary<string, string> params_ = new Dictionary<string, string>{

@@ -100,6 +100,12 @@ public class StatusBar : MonoBehaviour
         soundSettings.gameObject.SetActive(false);
     }
 
+    void OnDestroy()
+    {
+        GameEvents.OnScreenSizeChanged -= OnScreenSizeChanged;
+        GameEvents.OnLocanizationChanged -= UpdateLocalization;
+    }
+
     void Start()
     {
         // The add button and the whole block open the same dialog, for both lives and coins.

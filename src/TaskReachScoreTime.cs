@@ -105,6 +105,7 @@ public class TaskReachScoreTime : Task
         GameEvents.OnMoveEnd -= CheckLevelFinished;
         GameEvents.OnBallCreated -= OnBallCreatedHandler;
         GameEvents.OnBallRemoved -= OnBallRemovedHandler;
+        GameEvents.OnLevelStartAniamtionEnd -= OnGameInitialized;
         base.DestroyObject();
     }
 }

@@ -154,6 +154,14 @@ public class BoardTests : LevelTest
 		Timed.timer.leftTime = 0.1f;
 		Frames(3);
 		Assert.True(Shown("LevelEndAnimation/catWin"));
+
+		// Playing again lets go of the ended level's task.
+		TaskReachScoreTime ended = Timed;
+		Wait(3.1f);
+		Click("LevelCompleted/buttonClose");
+		Click("Map/level7");
+		Click("LevelStart/buttonPlay");
+		Assert.All(GameEvents.OnLevelStartAniamtionEnd.GetInvocationList(), handler => Assert.NotSame(ended, handler.Target));
 	}
 
 	[Fact]

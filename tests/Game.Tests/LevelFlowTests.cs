@@ -26,6 +26,8 @@ public class LevelFlowTests : GameTest
 
 		Assert.Equal(1f, BoosterLolipop.instance.item.transform.Find("icon").GetComponent<Image>().color.r);
 		Assert.Equal(0.4f, BoosterAddTime.instance.item.transform.Find("icon").GetComponent<Image>().color.r);
+		// The fourth icon, alone in the second row, is centred like the first row.
+		Assert.Equal(0f, BoosterAddBombTime.instance.item.GetComponent<RectTransform>().anchoredPosition.x);
 		Click(BoosterAddTime.instance.item.gameObject);
 		Assert.True(Shown("BoosterBlocked"));
 		Assert.Equal(Localization.t("boosterBlocked_hint"), Text("BoosterBlocked/tf_hint"));
