@@ -71,11 +71,9 @@ public class BoardTests : LevelTest
 			for (int y = 0; y < GameConfig.FIELD_SIZE; y++)
 				Assert.True(Cell.GetBall(x, y));
 
-		// Colours by diagonals: no line, and swapping (2,0) with (2,1) makes none.
+		// Swapping (2,0) with (2,1) makes no line.
 		long score = Scores.current;
-		for (int x = 0; x < GameConfig.FIELD_SIZE; x++)
-			for (int y = 0; y < GameConfig.FIELD_SIZE; y++)
-				Cell.GetBall(x, y).color = (x + 2 * y) % 5;
+		ColourByDiagonals();
 		Ball a = Cell.GetBall(2, 0);
 		Engine.Drag(a.gameObject, Cell.GetBall(2, 1).gameObject);
 		Frames(2);

@@ -193,6 +193,14 @@ public abstract class GameTest : IDisposable
 		Assert.True(Globals.gameStarted);
 	}
 
+	// Colours the board by diagonals, so it holds no line.
+	protected static void ColourByDiagonals()
+	{
+		for (int x = 0; x < GameConfig.FIELD_SIZE; x++)
+			for (int y = 0; y < GameConfig.FIELD_SIZE; y++)
+				Cell.GetBall(x, y).color = (x + 2 * y) % 5;
+	}
+
 	// A swap of two neighbours that makes a line, found on the board as it is.
 	protected static (Ball, Ball) FindMove()
 	{

@@ -170,9 +170,7 @@ public class LevelFlowTests : GameTest
 	{
 		StartGame();
 		PlayLevel(1);
-		for (int x = 0; x < GameConfig.FIELD_SIZE; x++)
-			for (int y = 0; y < GameConfig.FIELD_SIZE; y++)
-				Cell.GetBall(x, y).color = (x + 2 * y) % 5;
+		ColourByDiagonals();
 		Ball a = Cell.GetBall(5, 5);
 		Engine.Drag(a.gameObject, Cell.GetBall(5, 4).gameObject);
 		Frames(2);
