@@ -32,7 +32,7 @@ public class Alert : Dialog {
 
 		base.Awake();
 
-		GameEvents.OnLocanizationChanged += UpdateLocalization;
+		GameEvents.OnLocalizationChanged += UpdateLocalization;
 		UpdateLocalization();
 	}
 
@@ -61,7 +61,7 @@ public class Alert : Dialog {
 
 	public override void DestroyDialog()
 	{
-		GameEvents.OnLocanizationChanged -= UpdateLocalization;
+		GameEvents.OnLocalizationChanged -= UpdateLocalization;
 		_instance = null;
 		base.DestroyDialog();
 	}

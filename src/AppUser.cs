@@ -3,7 +3,7 @@
  * switches, unlocked episodes, level history, tutorial and booster data. The lives setter does
  * most of the regeneration work. It clamps the value and adds lives earned since
  * lastLifeAddedTime, keeping the remainder toward the next life. It then schedules
- * LivesTimerEplaced for when that life is due and updates the restore notifications. Setting coins,
+ * LivesTimerElapsed for when that life is due and updates the restore notifications. Setting coins,
  * messages or lives saves through LocalStorage, and the sound setters raise OnSoundSettingsChanged.
  */
 using System;
@@ -115,7 +115,7 @@ public class AppUser {
                     lastLifeAddedTime = Main.GetUnixTime() - (Main.GetUnixTime() - lastLifeAddedTime) % GameConfig.LIFE_RESTORE_TIME;
                 }
 
-                livesTimer = SimpleTimer.SetTimeout(LivesTimerEplaced, GameConfig.LIFE_RESTORE_TIME - (Main.GetUnixTime() - lastLifeAddedTime) % GameConfig.LIFE_RESTORE_TIME);
+                livesTimer = SimpleTimer.SetTimeout(LivesTimerElapsed, GameConfig.LIFE_RESTORE_TIME - (Main.GetUnixTime() - lastLifeAddedTime) % GameConfig.LIFE_RESTORE_TIME);
 
                 livesTimer.IsGlobal = true;
             }
@@ -215,7 +215,7 @@ public class AppUser {
     /// </summary>
     public Boolean firstConnect = true;
 
-    private void LivesTimerEplaced()
+    private void LivesTimerElapsed()
     {
         // Uses the same 2-second slack so a timer that fires slightly early still yields a life;
         // going through lives schedules the next one.

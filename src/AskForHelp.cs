@@ -61,7 +61,7 @@ public class AskForHelp : Dialog
 		base.Awake();
 		
 		
-		GameEvents.OnLocanizationChanged += UpdateLocalization;
+		GameEvents.OnLocalizationChanged += UpdateLocalization;
 		UpdateLocalization();
 	}
 	
@@ -220,7 +220,7 @@ public class AskForHelp : Dialog
 	
 	public override void DestroyDialog()
 	{
-		GameEvents.OnLocanizationChanged -= UpdateLocalization;
+		GameEvents.OnLocalizationChanged -= UpdateLocalization;
 		_instance = null;
 		base.DestroyDialog();
 	}

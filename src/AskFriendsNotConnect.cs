@@ -43,7 +43,7 @@ public class AskFriendsNotConnect : Dialog
 		base.Awake();
 
 		
-		GameEvents.OnLocanizationChanged += UpdateLocalization;
+		GameEvents.OnLocalizationChanged += UpdateLocalization;
 		UpdateLocalization();
 
 		FacebookController.onConnectSuccess += onConnectSuccess;
@@ -94,7 +94,7 @@ public class AskFriendsNotConnect : Dialog
 	
 	public override void DestroyDialog()
 	{
-		GameEvents.OnLocanizationChanged -= UpdateLocalization;
+		GameEvents.OnLocalizationChanged -= UpdateLocalization;
 		FacebookController.onConnectSuccess -= onConnectSuccess;
 		_instance = null;
 		base.DestroyDialog();

@@ -48,7 +48,7 @@ public class Bank : Dialog
 		currencySymbols ["SDG"] = "£";
 		currencySymbols ["FKP"] = "£";
 
-        GameEvents.OnLocanizationChanged += UpdateLocalization;
+        GameEvents.OnLocalizationChanged += UpdateLocalization;
         UpdateLocalization();
 
         coinsBought.Hide();
@@ -206,7 +206,7 @@ public class Bank : Dialog
     
     public override void DestroyDialog()
     {
-        GameEvents.OnLocanizationChanged -= UpdateLocalization;
+        GameEvents.OnLocalizationChanged -= UpdateLocalization;
         _instance = null;
         base.DestroyDialog();
     }

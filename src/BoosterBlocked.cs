@@ -28,13 +28,13 @@ public class BoosterBlocked : MonoBehaviour
 
 		buttonClose.onClick.AddListener(Hide);
 
-		GameEvents.OnLocanizationChanged += UpdateLocalization;
+		GameEvents.OnLocalizationChanged += UpdateLocalization;
 		UpdateLocalization();
 	}
 
 	void OnDestroy()
 	{
-		GameEvents.OnLocanizationChanged -= UpdateLocalization;
+		GameEvents.OnLocalizationChanged -= UpdateLocalization;
 	}
 
 	public void Hide()

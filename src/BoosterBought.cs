@@ -49,7 +49,7 @@ public class BoosterBought : Dialog
 		base.Awake();
 		
 		
-		GameEvents.OnLocanizationChanged += UpdateLocalization;
+		GameEvents.OnLocalizationChanged += UpdateLocalization;
 		UpdateLocalization();
 	}
 	
@@ -114,7 +114,7 @@ public class BoosterBought : Dialog
 	
 	public override void DestroyDialog()
 	{
-		GameEvents.OnLocanizationChanged -= UpdateLocalization;
+		GameEvents.OnLocalizationChanged -= UpdateLocalization;
 		_instance = null;
 		base.DestroyDialog();
 	}

@@ -27,7 +27,7 @@ public class BoosterHelp : Dialog
 		buttonContinue.onClick.AddListener(Continue);
 		base.Awake();
 
-		GameEvents.OnLocanizationChanged += UpdateLocalization;
+		GameEvents.OnLocalizationChanged += UpdateLocalization;
 		UpdateLocalization();
 	}
 
@@ -52,7 +52,7 @@ public class BoosterHelp : Dialog
 
 	public override void DestroyDialog()
 	{
-		GameEvents.OnLocanizationChanged -= UpdateLocalization;
+		GameEvents.OnLocalizationChanged -= UpdateLocalization;
 		_instance = null;
 		base.DestroyDialog();
 	}

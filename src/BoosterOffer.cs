@@ -31,7 +31,7 @@ public class BoosterOffer : Dialog
 		buttonBuy.onClick.AddListener(Buy);
 		base.Awake();
 
-		GameEvents.OnLocanizationChanged += UpdateLocalization;
+		GameEvents.OnLocalizationChanged += UpdateLocalization;
 		UpdateLocalization();
 	}
 
@@ -104,7 +104,7 @@ public class BoosterOffer : Dialog
 
 	public override void DestroyDialog()
 	{
-		GameEvents.OnLocanizationChanged -= UpdateLocalization;
+		GameEvents.OnLocalizationChanged -= UpdateLocalization;
 		_instance = null;
 		base.DestroyDialog();
 	}

@@ -29,7 +29,7 @@ public class BoosterUnlocked : Dialog
 		buttonContinue.onClick.AddListener(OnBtnCloseClick);
 		base.Awake();
 
-		GameEvents.OnLocanizationChanged += UpdateLocalization;
+		GameEvents.OnLocalizationChanged += UpdateLocalization;
 		UpdateLocalization();
 	}
 
@@ -54,7 +54,7 @@ public class BoosterUnlocked : Dialog
 
 	public override void DestroyDialog()
 	{
-		GameEvents.OnLocanizationChanged -= UpdateLocalization;
+		GameEvents.OnLocalizationChanged -= UpdateLocalization;
 		_instance = null;
 		base.DestroyDialog();
 	}

@@ -27,7 +27,7 @@ public class EpisodeComplete : Dialog
 		buttonContinue.onClick.AddListener(OnBtnCloseClick);
 		base.Awake();
 
-		GameEvents.OnLocanizationChanged += UpdateLocalization;
+		GameEvents.OnLocalizationChanged += UpdateLocalization;
 		UpdateLocalization();
 	}
 
@@ -51,7 +51,7 @@ public class EpisodeComplete : Dialog
 
 	public override void DestroyDialog()
 	{
-		GameEvents.OnLocanizationChanged -= UpdateLocalization;
+		GameEvents.OnLocalizationChanged -= UpdateLocalization;
 		_instance = null;
 		base.DestroyDialog();
 	}

@@ -3,9 +3,9 @@ using System.Collections.Generic;
 public class EventAnalysis
 {
     public const string _Ask_life = "Ask_life";
-    public const string _Ask_life_reсeived = "Ask_life_received";
+    public const string _Ask_life_received = "Ask_life_received";
     public const string _Ask_unlock = "Ask_unlock";
-    public const string _Ask_unlock_reсeived = "Ask_unlock_received";
+    public const string _Ask_unlock_received = "Ask_unlock_received";
     public const string _Coins_bank_open = "Coins_bank_open";
     public const string _Content_Lock_Coins = "Content_Lock_Coins";
     public const string _Content_Lock_Complete = "Content_Lock_Complete";

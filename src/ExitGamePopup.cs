@@ -29,7 +29,7 @@ public class ExitGamePopup : Dialog
 		buttonNo.onClick.AddListener(OnBtnCloseClick);
 		base.Awake();
 
-		GameEvents.OnLocanizationChanged += UpdateLocalization;
+		GameEvents.OnLocalizationChanged += UpdateLocalization;
 		UpdateLocalization();
 	}
 
@@ -52,7 +52,7 @@ public class ExitGamePopup : Dialog
 
 	public override void DestroyDialog()
 	{
-		GameEvents.OnLocanizationChanged -= UpdateLocalization;
+		GameEvents.OnLocalizationChanged -= UpdateLocalization;
 		_instance = null;
 		base.DestroyDialog();
 	}

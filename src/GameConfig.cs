@@ -14,5 +14,5 @@ public class GameConfig
 
     public static readonly GameObject BOOSTER_TEETH_ANIM = Resources.Load<GameObject>("Animations/BoosterTeeth");
 
-    public static readonly GameObject BALL_SIMPlE_GRAPHIC = Resources.Load<GameObject>("Balls/BallSimple");
+    public static readonly GameObject BALL_SIMPLE_GRAPHIC = Resources.Load<GameObject>("Balls/BallSimple");
 }

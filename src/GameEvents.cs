@@ -3,13 +3,13 @@ using System;
 public class GameEvents
 {
     // Every event starts with an empty handler, so it can be raised with no subscriber.
-    public static Action OnLocanizationChanged = delegate {};
+    public static Action OnLocalizationChanged = delegate {};
     public static Action OnScreenSizeChanged = delegate {};
     public static Action OnGameInitialized = delegate {};
     public static Action OnScoresChange = delegate {};
     public static Action OnMovesChanged = delegate {};
     public static Action OnMoveEnd = delegate {};
-    public static Action OnLevelStartAniamtionEnd = delegate {};
+    public static Action OnLevelStartAnimationEnd = delegate {};
     public static Action OnAddMovesAnimationPlay = delegate {};
     public static Action OnMovesAnimationEnd = delegate {};
     public static Action OnSoundSettingsChanged = delegate {};

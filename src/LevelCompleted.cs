@@ -56,7 +56,7 @@ public class LevelCompleted : Dialog {
 		stars = new GameObject[3]{star1, star2, star3};
 		buttonNextIdle.onClick.AddListener(OnButtonNextClick);
 		base.Awake();
-		GameEvents.OnLocanizationChanged += UpdateLocalization;
+		GameEvents.OnLocalizationChanged += UpdateLocalization;
 		UpdateLocalization();
 	}
 
@@ -277,7 +277,7 @@ public class LevelCompleted : Dialog {
 	/// looks the dialog up again.
 	/// </summary>
 	public override void DestroyDialog(){
-		GameEvents.OnLocanizationChanged -= UpdateLocalization;
+		GameEvents.OnLocalizationChanged -= UpdateLocalization;
         GameEvents.OnScreenSizeChanged -= this.OnScreenSizeChanged;
 		HighScores.Instance.DestroyDialog();
 		HighScoresVertical.Instance.DestroyDialog();

@@ -40,7 +40,7 @@ public class LevelDescription : Dialog {
 		// to 4 indexes out of range.
 		levelTypeIcons = new Image[4]{typeReachScore, typeBrakeGlasses, typeCollectItems, typeReachScoreTime};
 		base.Awake();
-		GameEvents.OnLocanizationChanged += UpdateLocalization;
+		GameEvents.OnLocalizationChanged += UpdateLocalization;
 		UpdateLocalization();
 	}
 
@@ -65,7 +65,7 @@ public class LevelDescription : Dialog {
 	}
 
 	public override void DestroyDialog(){
-		GameEvents.OnLocanizationChanged -= UpdateLocalization;
+		GameEvents.OnLocalizationChanged -= UpdateLocalization;
 		_instance = null;
 		base.DestroyDialog();
 	}

@@ -50,7 +50,7 @@ public class LevelEndAnimation : Dialog {
 		base.Awake();
 		OnScreenSizeChanged ();
 		GameEvents.OnScreenSizeChanged += OnScreenSizeChanged;
-		GameEvents.OnLocanizationChanged += UpdateLocalization;
+		GameEvents.OnLocalizationChanged += UpdateLocalization;
 		UpdateLocalization ();
 		animationPlaying = false;
 	}
@@ -103,7 +103,7 @@ public class LevelEndAnimation : Dialog {
 	}
 	
 	public override void DestroyDialog(){
-		GameEvents.OnLocanizationChanged -= UpdateLocalization;
+		GameEvents.OnLocalizationChanged -= UpdateLocalization;
         GameEvents.OnScreenSizeChanged -= OnScreenSizeChanged;
 		_instance = null;
 		base.DestroyDialog();

@@ -84,7 +84,7 @@ public class LevelFailed:Dialog
         
         base.Initialize();
         
-        GameEvents.OnLocanizationChanged += UpdateLocalization;
+        GameEvents.OnLocalizationChanged += UpdateLocalization;
         UpdateLocalization();
     }
 
@@ -269,7 +269,7 @@ public class LevelFailed:Dialog
 
     public override void DestroyDialog()
     {
-        GameEvents.OnLocanizationChanged -= UpdateLocalization;
+        GameEvents.OnLocalizationChanged -= UpdateLocalization;
         // Both panels were reparented under this dialog in InitInfo, so they are destroyed with
         // it.
         HighScores.Instance.DestroyDialog();

@@ -63,7 +63,7 @@ public class LevelFailedIngame:Dialog
 		tf_outOfMoves = outOfMoves.transform.Find("tf_title").GetComponent<Text>();
 
 		base.Awake();
-		GameEvents.OnLocanizationChanged += UpdateLocalization;
+		GameEvents.OnLocalizationChanged += UpdateLocalization;
         // Rescales on every screen size change; DestroyDialog removes this subscription.
         GameEvents.OnScreenSizeChanged += ChangeOrient;
 		UpdateLocalization();
@@ -290,7 +290,7 @@ public class LevelFailedIngame:Dialog
 	
 	public override void DestroyDialog()
     {
-		GameEvents.OnLocanizationChanged -= UpdateLocalization;
+		GameEvents.OnLocalizationChanged -= UpdateLocalization;
         GameEvents.OnScreenSizeChanged -= ChangeOrient;
         _instance = null;
         base.DestroyDialog();

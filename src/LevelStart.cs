@@ -58,7 +58,7 @@ public class LevelStart : Dialog
 		BoosterBlocked.Instance.Awake();
 		buttonClose.onClick.AddListener(HideHighScores);
 		GameEvents.OnGameInitialized += ActivateSelectedBoosters;
-		GameEvents.OnLocanizationChanged += UpdateLocalization;
+		GameEvents.OnLocalizationChanged += UpdateLocalization;
 		UpdateLocalization();
 		base.Awake();
 		// Start is called directly here instead of waiting for Unity to call it.
@@ -312,7 +312,7 @@ public class LevelStart : Dialog
 		buttonPlay.onClick.RemoveListener(OnButtonPlayClick);
 		buttonClose.onClick.RemoveListener(HideHighScores);
 		GameEvents.OnGameInitialized -= ActivateSelectedBoosters;
-		GameEvents.OnLocanizationChanged -= UpdateLocalization;
+		GameEvents.OnLocalizationChanged -= UpdateLocalization;
 		_instance = null;
 		// Both high score dialogs were parented under this one in InitInfo, so they are destroyed
 		// along with it.

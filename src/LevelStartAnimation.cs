@@ -122,7 +122,7 @@ public class LevelStartAnimation : Dialog
             Globals.gameStarted = true;
             Tutorial.Instance.InitInfo();
             animationPlaying = false;
-            GameEvents.OnLevelStartAniamtionEnd();
+            GameEvents.OnLevelStartAnimationEnd();
         }
         DialogManager.HideDialog(this);
     }

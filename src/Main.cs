@@ -54,7 +54,7 @@ public class Main : MonoBehaviour
        
 
         GameEvents.OnFirstConnect += OnFirstConnectHandler;
-        GameEvents.OnLocanizationChanged();
+        GameEvents.OnLocalizationChanged();
         LocalStorage.Save();
 
         Map.Instance.UpdateLevelChips();

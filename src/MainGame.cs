@@ -205,7 +205,7 @@ public class MainGame : Dialog
 		// Repeats the scaling and positioning, then decides whether the panel is visible. At this
 		// point the game has usually not started, so the panel is hidden.
 		OnScreenSizeChanged();
-		GameEvents.OnLocanizationChanged += UpdateLocalization;
+		GameEvents.OnLocalizationChanged += UpdateLocalization;
 		UpdateLocalization();
 	}
 
@@ -215,7 +215,7 @@ public class MainGame : Dialog
 		GameEvents.OnMovesChanged -= SetMoves;
 		GameEvents.OnGameInitialized -= OnGameInitializedHandler;
 		GameEvents.OnScreenSizeChanged -= OnScreenSizeChanged;
-		GameEvents.OnLocanizationChanged -= UpdateLocalization;
+		GameEvents.OnLocalizationChanged -= UpdateLocalization;
 	}
 	
 	/// <summary>

@@ -173,7 +173,7 @@ public class MainGameVertical : Dialog {
 		// event arrives.
 		OnScreenSizeChanged ();
 		
-		GameEvents.OnLocanizationChanged += UpdateLocalization;
+		GameEvents.OnLocalizationChanged += UpdateLocalization;
 		UpdateLocalization ();
 	}
 
@@ -182,7 +182,7 @@ public class MainGameVertical : Dialog {
 		GameEvents.OnMovesChanged -= SetMoves;
 		GameEvents.OnGameInitialized -= OnGameInitializedHandler;
 		GameEvents.OnScreenSizeChanged -= OnScreenSizeChanged;
-		GameEvents.OnLocanizationChanged -= UpdateLocalization;
+		GameEvents.OnLocalizationChanged -= UpdateLocalization;
 	}
 
 	//==========================

@@ -273,11 +273,11 @@ public class ServerData
 
             if (message.item == Booster.ITEM_GIFT_LIFE)
             {
-                EventAnalysis.flurryController.SimpleEvent(EventAnalysis._Ask_life_reсeived);
+                EventAnalysis.flurryController.SimpleEvent(EventAnalysis._Ask_life_received);
             }
             if (message.item == Booster.ITEM_OPEN_EPISODE )
             {
-                EventAnalysis.flurryController.SimpleEvent(EventAnalysis._Ask_unlock_reсeived);
+                EventAnalysis.flurryController.SimpleEvent(EventAnalysis._Ask_unlock_received);
             }
         }
         Main.user.messages = messageEntities.Count;

@@ -28,8 +28,8 @@ public class SoundSettings : MonoBehaviour
 
 		GameEvents.OnSoundSettingsChanged -= UpdateLocalization;
 		GameEvents.OnSoundSettingsChanged += UpdateLocalization;
-		GameEvents.OnLocanizationChanged -= UpdateLocalization;
-		GameEvents.OnLocanizationChanged += UpdateLocalization;
+		GameEvents.OnLocalizationChanged -= UpdateLocalization;
+		GameEvents.OnLocalizationChanged += UpdateLocalization;
 		UpdateLocalization();
 	}
 
@@ -62,6 +62,6 @@ public class SoundSettings : MonoBehaviour
 	void OnDestroy()
 	{
 		GameEvents.OnSoundSettingsChanged -= UpdateLocalization;
-		GameEvents.OnLocanizationChanged -= UpdateLocalization;
+		GameEvents.OnLocalizationChanged -= UpdateLocalization;
 	}
 }

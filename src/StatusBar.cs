@@ -36,7 +36,7 @@ public class StatusBar : MonoBehaviour
     public Text textFieldCoins;
     public Text textFieldMessages;
 
-    //For SettingsDiaolog
+    //For the settings dialog
     public Image soundSettingsOff;
     public SoundSettings soundSettings;
     public Button buttonOff;
@@ -91,7 +91,7 @@ public class StatusBar : MonoBehaviour
         setScale();
 
         GameEvents.OnScreenSizeChanged += OnScreenSizeChanged;
-        GameEvents.OnLocanizationChanged += UpdateLocalization;
+        GameEvents.OnLocalizationChanged += UpdateLocalization;
 
         UpdateLocalization();
 
@@ -103,7 +103,7 @@ public class StatusBar : MonoBehaviour
     void OnDestroy()
     {
         GameEvents.OnScreenSizeChanged -= OnScreenSizeChanged;
-        GameEvents.OnLocanizationChanged -= UpdateLocalization;
+        GameEvents.OnLocalizationChanged -= UpdateLocalization;
     }
 
     void Start()

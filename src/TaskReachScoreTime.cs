@@ -3,9 +3,9 @@ using System.Collections.Generic;
 
 public class TaskReachScoreTime : Task
 {
-	public bool timeEplaced = false;
+	public bool timeElapsed = false;
 	public SimpleTimer timer;
-	public int ballsRemovedCount = 0;
+	public int ballsCreatedCount = 0;
     public List<Ball> ballsWithTime = new List<Ball>(); 
 	
 	public TaskReachScoreTime()
@@ -14,15 +14,15 @@ public class TaskReachScoreTime : Task
         GameEvents.OnMoveEnd += CheckLevelFinished;
         GameEvents.OnBallCreated += OnBallCreatedHandler;
         GameEvents.OnBallRemoved += OnBallRemovedHandler;
-        GameEvents.OnLevelStartAniamtionEnd += OnGameInitialized;
+        GameEvents.OnLevelStartAnimationEnd += OnLevelStartAnimationEndHandler;
 
-        timer = SimpleTimer.SetTimeout(TimeEplacedHandler, Level.time);
+        timer = SimpleTimer.SetTimeout(TimeElapsedHandler, Level.time);
 
         timer.UpdateTimer();
         timer.OnPause = true;
 	}
 
-    void OnGameInitialized()
+    void OnLevelStartAnimationEndHandler()
     { 
         timer.OnPause = false;
     }
@@ -43,25 +43,25 @@ public class TaskReachScoreTime : Task
     internal void UpdateTimer()
     {
         SimpleTimer.RemoveTimer(timer);
-        timer = SimpleTimer.SetTimeout(TimeEplacedHandler, Level.time);
-        timeEplaced = false;
+        timer = SimpleTimer.SetTimeout(TimeElapsedHandler, Level.time);
+        timeElapsed = false;
     }
 
     protected void OnBallCreatedHandler(Ball ball)
     {
-        ballsRemovedCount++;
+        ballsCreatedCount++;
 
-        if (ballsRemovedCount > 35 && ballsWithTime.Count < 3)
+        if (ballsCreatedCount > 35 && ballsWithTime.Count < 3)
         {
-            ballsRemovedCount = 0;
+            ballsCreatedCount = 0;
             ball.haveTime = true;
             ballsWithTime.Add(ball);
         }
     }
 
-    private void TimeEplacedHandler()
+    private void TimeElapsedHandler()
     {
-        timeEplaced = true;
+        timeElapsed = true;
         Level.time = 0;
 
         if (Globals.state == State.PLAYING)
@@ -71,10 +71,10 @@ public class TaskReachScoreTime : Task
     }
 
 
-    //когда сеткончилось время а шарики не падали
+    //когда закончилось время а шарики не падали
     private void CheckLevelFinished()
     {
-        if(Level.time == 0 && !Globals.endGameInitialized && timeEplaced && !BallFish.animationPlaying && !BallCoconut.animationPlaying)
+        if(Level.time == 0 && !Globals.endGameInitialized && timeElapsed && !BallFish.animationPlaying && !BallCoconut.animationPlaying)
         {
             Globals.endGameInitialized = true;
 
@@ -105,7 +105,7 @@ public class TaskReachScoreTime : Task
         GameEvents.OnMoveEnd -= CheckLevelFinished;
         GameEvents.OnBallCreated -= OnBallCreatedHandler;
         GameEvents.OnBallRemoved -= OnBallRemovedHandler;
-        GameEvents.OnLevelStartAniamtionEnd -= OnGameInitialized;
+        GameEvents.OnLevelStartAnimationEnd -= OnLevelStartAnimationEndHandler;
         base.DestroyObject();
     }
 }

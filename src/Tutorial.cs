@@ -229,7 +229,7 @@ public class Tutorial : Dialog
         sides = new bool[][] { new bool[3], new bool[3], new bool[3] };
 
         GameEvents.OnScreenSizeChanged += OnScreenSizeChanged;
-        GameEvents.OnLocanizationChanged += UpdateLocalization;
+        GameEvents.OnLocalizationChanged += UpdateLocalization;
         UpdateLocalization();
 
         base.Initialize();
@@ -512,7 +512,7 @@ public class Tutorial : Dialog
     {
         // Both global events hold this instance's handlers, so they are removed before the object
         // goes away.
-        GameEvents.OnLocanizationChanged -= UpdateLocalization;
+        GameEvents.OnLocalizationChanged -= UpdateLocalization;
         GameEvents.OnScreenSizeChanged -= OnScreenSizeChanged;
         Globals.tutorialTapStep = false;
         Tutorial._instance = null;

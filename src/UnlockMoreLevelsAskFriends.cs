@@ -65,7 +65,7 @@ public class UnlockMoreLevelsAskFriends : Dialog {
 
         base.Awake();
 
-        GameEvents.OnLocanizationChanged += UpdateLocalization;
+        GameEvents.OnLocalizationChanged += UpdateLocalization;
 
         UpdateLocalization();
     }
@@ -165,7 +165,7 @@ public class UnlockMoreLevelsAskFriends : Dialog {
 
     public override void DestroyDialog()
     {
-        GameEvents.OnLocanizationChanged -= UpdateLocalization;
+        GameEvents.OnLocalizationChanged -= UpdateLocalization;
         UnlockMoreLevelsAskFriends._instance = null;
         base.DestroyDialog();
     }

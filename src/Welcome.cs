@@ -75,7 +75,7 @@ public class Welcome : Dialog {
         base.Awake ();
 
         FacebookController.onConnectSuccess += onConnectSuccess;
-        GameEvents.OnLocanizationChanged += UpdateLocalization;
+        GameEvents.OnLocalizationChanged += UpdateLocalization;
         UpdateLocalization ();
 
         GameEvents.OnScreenSizeChanged += this.OnScreenSizeChanged; 
@@ -228,7 +228,7 @@ public class Welcome : Dialog {
         buttonNothanksIdle.onClick.RemoveListener(Play);
 
         FacebookController.onConnectSuccess -= onConnectSuccess;
-        GameEvents.OnLocanizationChanged -= UpdateLocalization;
+        GameEvents.OnLocalizationChanged -= UpdateLocalization;
         GameEvents.OnScreenSizeChanged -= OnScreenSizeChanged; 
 
         base.DestroyDialog();

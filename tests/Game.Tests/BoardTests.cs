@@ -159,7 +159,7 @@ public class BoardTests : LevelTest
 		Click("LevelCompleted/buttonClose");
 		Click("Map/level7");
 		Click("LevelStart/buttonPlay");
-		Assert.All(GameEvents.OnLevelStartAniamtionEnd.GetInvocationList(), handler => Assert.NotSame(ended, handler.Target));
+		Assert.All(GameEvents.OnLevelStartAnimationEnd.GetInvocationList(), handler => Assert.NotSame(ended, handler.Target));
 	}
 
 	[Fact]

@@ -231,7 +231,7 @@ public class MapAndLivesTests : GameTest
 		StartGame();
 		Click("Welcome/buttonNothanksIdle");
 		Find("StatusBar/buttonShop/tf_shop").GetComponent<Text>().text = "";
-		GameEvents.OnLocanizationChanged();
+		GameEvents.OnLocalizationChanged();
 		Assert.Equal("Shop", Text("StatusBar/buttonShop/tf_shop"));
 
 		Click("StatusBar/settings/buttonSettings");
