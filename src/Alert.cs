@@ -25,10 +25,10 @@ public class Alert : Dialog {
 	public override void Awake()
 	{
 		_instance = this;
-		buttonRetryIdle = (Button)transform.FindChild("buttonRetryIdle").GetComponent<Button>();
-		buttonClose = (Button)transform.FindChild("buttonClose").GetComponent<Button>();
-		tf_hint = (Text)transform.FindChild("tf_hint").GetComponent<Text>();
-		tf_title = (Text)transform.FindChild("tf_title").GetComponent<Text>();
+		buttonRetryIdle = transform.FindChild("buttonRetryIdle").GetComponent<Button>();
+		buttonClose = transform.FindChild("buttonClose").GetComponent<Button>();
+		tf_hint = transform.FindChild("tf_hint").GetComponent<Text>();
+		tf_title = transform.FindChild("tf_title").GetComponent<Text>();
 
 		base.Awake();
 

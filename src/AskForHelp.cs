@@ -51,9 +51,9 @@ public class AskForHelp : Dialog
 	public override void Awake()
 	{
 		_instance = this;
-		buttonClose = (Button)transform.FindChild("buttonClose").GetComponent<Button>();
+		buttonClose = transform.FindChild("buttonClose").GetComponent<Button>();
 		
-		tf_title = (Text)transform.FindChild("tf_title").GetComponent<Text>();
+		tf_title = transform.FindChild("tf_title").GetComponent<Text>();
 		
 		buttonSend.onClick.AddListener(Send);
 		buttonCheckAll.onClick.AddListener(ToggleCheckAll);
@@ -69,14 +69,14 @@ public class AskForHelp : Dialog
 	{
 		SoundCollection.PlaySound("sound_click_button");
 
-		string oIDs = "";
+		string friendIds = "";
 		int nIDs = 0;
 
 		foreach (FriendItem friend in friends)
 		{
 			if (friend.toggleTickIdle.isOn && friend.isActive)
 			{
-				oIDs += friend.id + ",";
+				friendIds += friend.id + ",";
 				nIDs++;
 				
 				friend.toggleTickIdle.isOn = false;
@@ -85,9 +85,9 @@ public class AskForHelp : Dialog
 
 		if (nIDs == 0)
 			return;
-		oIDs = oIDs.Remove (oIDs.Length - 1, 1);
-		ServerAPI.SendNotified (ServerData.test,  oIDs, 2, whatAsk, string.Empty, 0, string.Empty);
-		FacebookInterface.Instance.SendNotifications (oIDs);
+		friendIds = friendIds.Remove (friendIds.Length - 1, 1);
+		ServerAPI.SendNotified (ServerData.IgnoreResponse,  friendIds, 2, whatAsk, string.Empty, 0, string.Empty);
+		FacebookInterface.Instance.SendNotifications (friendIds);
 		
 		idFriendsToSend.Clear();
 
@@ -106,13 +106,13 @@ public class AskForHelp : Dialog
 
 	private void ToggleCheckAll()
 	{
-		bool isChecked = false;
+		bool checkAll = false;
 
 		foreach (FriendItem item in friends)
 		{
 			if (item.toggleTickIdle.isOn == false && item.isActive)
 			{
-				isChecked = true;
+				checkAll = true;
 				break;
 			}
 		}
@@ -121,11 +121,11 @@ public class AskForHelp : Dialog
 		{
 			if (item.isActive)
 			{
-				item.togglePlusIdle.isOn = !isChecked;
-				item.toggleTickIdle.isOn = isChecked;
+				item.togglePlusIdle.isOn = !checkAll;
+				item.toggleTickIdle.isOn = checkAll;
 			}
 
-			nChecked = isChecked ? FacebookInterface.Instance.friends.Count : 0;
+			nChecked = checkAll ? FacebookInterface.Instance.friends.Count : 0;
 			
 			
 			UpdateInteractable();

@@ -36,7 +36,7 @@ public class AskFriendsNotConnect : Dialog
 	public override void Awake()
 	{
 		_instance = this;
-		buttonClose = (Button)transform.FindChild("buttonClose").GetComponent<Button>();
+		buttonClose = transform.FindChild("buttonClose").GetComponent<Button>();
 
 		buttonConnect.onClick.AddListener(Connect);
 		

@@ -32,7 +32,7 @@ public class Bank : Dialog
     {
         _instance = this;
         destroyable = false;
-        buttonClose = (Button)gameObject.transform.FindChild("buttonClose").gameObject.GetComponent<Button>();
+        buttonClose = gameObject.transform.FindChild("buttonClose").gameObject.GetComponent<Button>();
         Initialize();
 
 		currencySymbols ["USD"] = "$";

@@ -30,16 +30,16 @@ public class BoosterBought : Dialog
 	public override void Awake()
 	{
 		_instance = this;
-		buttonClose = (Button)transform.FindChild("buttonClose").GetComponent<Button>();
+		buttonClose = transform.FindChild("buttonClose").GetComponent<Button>();
 
-		boosterHolders[0] = (Image)transform.FindChild("boosterHolder1").GetComponent<Image>();
-		icons[0]          = (Image)boosterHolders[0].gameObject.transform.FindChild("icon").GetComponent<Image>();
+		boosterHolders[0] = transform.FindChild("boosterHolder1").GetComponent<Image>();
+		icons[0]          = boosterHolders[0].gameObject.transform.FindChild("icon").GetComponent<Image>();
 
-		boosterHolders[1] = (Image)transform.FindChild("boosterHolder2").GetComponent<Image>();
-		icons[1]          = (Image)boosterHolders[1].gameObject.transform.FindChild("icon").GetComponent<Image>();
+		boosterHolders[1] = transform.FindChild("boosterHolder2").GetComponent<Image>();
+		icons[1]          = boosterHolders[1].gameObject.transform.FindChild("icon").GetComponent<Image>();
 
-		boosterHolders[2] = (Image)transform.FindChild("boosterHolder3").GetComponent<Image>();
-		icons[2]          = (Image)boosterHolders[2].gameObject.transform.FindChild("icon").GetComponent<Image>();
+		boosterHolders[2] = transform.FindChild("boosterHolder3").GetComponent<Image>();
+		icons[2]          = boosterHolders[2].gameObject.transform.FindChild("icon").GetComponent<Image>();
 		
 		
 		buttonClose.onClick.AddListener(Close);

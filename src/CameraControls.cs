@@ -15,11 +15,11 @@ public class CameraControls : MonoBehaviour
 
 	void Update ()
 	{
-		var ss = new Vector2(Screen.width, Screen.height);
+		var screenSize = new Vector2(Screen.width, Screen.height);
 
-		if(lastScreenSize != ss)
+		if(lastScreenSize != screenSize)
 		{
-			lastScreenSize = ss;
+			lastScreenSize = screenSize;
 			GameEvents.OnScreenSizeChanged();
 		}
 

@@ -12,8 +12,7 @@ class Http : MonoBehaviour
     
     public int nRequests = 0;
 
-    public static Action OnFail = _OnFail;
-    private static event Action _OnFail;
+    public static Action OnFail;
 
     public static Http Instance
     {
@@ -31,12 +30,12 @@ class Http : MonoBehaviour
     {
         url = Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "https://api.game-server.example/api/";
 
-        string SID = Main.user.lastLoginId == string.Empty ? FacebookInterface.Instance.myself.Id : Main.user.lastLoginId;
+        string sid = Main.user.lastLoginId == string.Empty ? FacebookInterface.Instance.myself.Id : Main.user.lastLoginId;
 
         template = new Dictionary<string, string>
         {
             { "token", "YOUR_API_TOKEN" },
-            { "SID", SID },
+            { "SID", sid },
             { "sns", "fb" }
         };
        
@@ -46,8 +45,8 @@ class Http : MonoBehaviour
     public void AsynchronousPost(Dictionary<string, string> data, Action<JSONObject> callback)
     {
     
-        WWWForm get_ = new WWWForm();
-        string getString = "?";
+        WWWForm form = new WWWForm();
+        string query = "?";
         if (template == null)
         {
             SetTemplate();
@@ -56,18 +55,18 @@ class Http : MonoBehaviour
 
         foreach (KeyValuePair<string, string> pair in template)
         {
-            get_.AddField(pair.Key, pair.Value);
-            getString += pair.Key + "=" + (pair.Key == "token" ? "***" : pair.Value) + '&';
+            form.AddField(pair.Key, pair.Value);
+            query += pair.Key + "=" + (pair.Key == "token" ? "***" : pair.Value) + '&';
         }
 
         foreach (KeyValuePair<string, string> pair in data)
         {
-            get_.AddField(pair.Key, pair.Value);
-            getString += pair.Key + "=" + pair.Value + '&';
+            form.AddField(pair.Key, pair.Value);
+            query += pair.Key + "=" + pair.Value + '&';
         }
-        Debug.LogError(url + getString);
+        Debug.LogError(url + query);
 
-        WWW www = new WWW(url, get_);
+        WWW www = new WWW(url, form);
         StartCoroutine(WaitForRequest(www, callback));
     }
 

@@ -7,7 +7,7 @@ public class InitializeAnimators {
 	public static void Initialize() {
 		CustomAnimation.Create(0f, 0f, GameConfig.BOOSTER_LOLIPOP_ANIMATION);
 		CustomAnimation.Create(0f, 0f, GameConfig.BOOSTER_SWAP_ANIMATION);
-		CustomAnimation animTeeth = CustomAnimation.Create(0f, 0f, GameConfig.BOOSTER_TEETH_ANIM);
-		CustomAnimation anim_0 = CustomAnimation.Create(0f, 0f, GameConfig.BALL_SIMPLE_GRAPHIC.GetComponent<Ball>().blowAnimation);
+		CustomAnimation.Create(0f, 0f, GameConfig.BOOSTER_TEETH_ANIM);
+		CustomAnimation.Create(0f, 0f, GameConfig.BALL_SIMPLE_GRAPHIC.GetComponent<Ball>().blowAnimation);
 	}
 }

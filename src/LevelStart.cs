@@ -196,7 +196,7 @@ public class LevelStart : Dialog
             }
             for (int i = 0; i < bList.Count; i++)
             {
-                GameObject bObject = (GameObject)Instantiate(boosterPrefab);
+                GameObject bObject = Instantiate(boosterPrefab);
                 bObject.transform.SetParent(boosters.transform);
                 RectTransform rect = bObject.GetComponent<RectTransform>();
                 LevelStartBoosterIcon item = bObject.GetComponent<LevelStartBoosterIcon>();

@@ -457,7 +457,7 @@ public class MainGame : Dialog
 		if (TaskManager.currentTask is TaskReachScoreTime)
 		{
 			tf_time.text = (TaskManager.currentTask as TaskReachScoreTime).timer.GetTimeString("MM:SS");
-			timerCircle.fillAmount = (((int)((TaskManager.currentTask as TaskReachScoreTime).timer.leftTime + 1))) / (float)((TaskManager.currentTask as TaskReachScoreTime).timer.basicTime);
+			timerCircle.fillAmount = (((int)((TaskManager.currentTask as TaskReachScoreTime).timer.leftTime + 1))) / (TaskManager.currentTask as TaskReachScoreTime).timer.basicTime;
 		}
 	} 
 	
@@ -516,7 +516,7 @@ public class MainGame : Dialog
 		
 		for (int i = 0; i < hbState.Count; i++)
 		{
-			GameObject booster = (GameObject)Instantiate( boosterPrefab );
+			GameObject booster = Instantiate( boosterPrefab );
 			RectTransform rt = booster.GetComponent<RectTransform>();
 			BoosterIcon boosterComp = booster.GetComponent<BoosterIcon>();
 			booster.transform.SetParent(boostersHolder.transform);

@@ -465,7 +465,7 @@ public class MainGameVertical : Dialog {
 		
 		for (int i = 0; i < boosterInfoList.Count; i++) {
 			// Клонируем кнопку
-			GameObject booster = (GameObject)Instantiate(boosterPrefab);
+			GameObject booster = Instantiate(boosterPrefab);
 			RectTransform button_rt = booster.GetComponent<RectTransform> ();
 			BoosterIcon item = booster.GetComponent<BoosterIcon> ();
 			

@@ -18,14 +18,13 @@ public class MapEpisodesBG : MonoBehaviour {
 	public void Resize(){
 		transform.localScale = new Vector3(1, 1, 1);
 		float spriteWidth = 10.24f;
-		float spriteHeight = 10.24f;
 		
 		float height = Camera.main.orthographicSize * 2.0f;
 		float width = height / Screen.height * Screen.width;
 		
-		Vector3 ls = transform.localScale;
-		ls.x = width / spriteWidth; ls.y = width / spriteWidth;
-		transform.localScale = ls;
+		Vector3 scale = transform.localScale;
+		scale.x = width / spriteWidth; scale.y = width / spriteWidth;
+		transform.localScale = scale;
 	}
 
 	public void SetPosition(float position){

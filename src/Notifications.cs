@@ -22,8 +22,8 @@ public class Notifications : MonoBehaviour
 	static Notifications ()
 	{
 		Dictionary<Type, Notify> nl = new Dictionary<Type, Notify>();
-		nl.Add(Type.LIFE_RESTORE, new Notify{delaySeconds = 1800, repeatCount = 1, alertMessage = "local_notif_life_restored", type = Type.LIFE_RESTORE, notifId = "LIFE_RESTORE"});
-		nl.Add(Type.ALL_LIVES_RESTORE, new Notify{delaySeconds = 1800, repeatCount = 1, alertMessage = "local_notif_lives_restored", type = Type.ALL_LIVES_RESTORE, notifId = "ALL_LIVES_RESTORE"});
+		nl.Add(Type.LIFE_RESTORE, new Notify{delaySeconds = GameConfig.LIFE_RESTORE_TIME, repeatCount = 1, alertMessage = "local_notif_life_restored", type = Type.LIFE_RESTORE, notifId = "LIFE_RESTORE"});
+		nl.Add(Type.ALL_LIVES_RESTORE, new Notify{delaySeconds = GameConfig.LIFE_RESTORE_TIME, repeatCount = 1, alertMessage = "local_notif_lives_restored", type = Type.ALL_LIVES_RESTORE, notifId = "ALL_LIVES_RESTORE"});
 		nl.Add(Type.TWO_DAYS_PASSED, new Notify{delaySeconds = 172800, repeatCount = 1, alertMessage = "local_notif_2_days", type = Type.TWO_DAYS_PASSED, notifId = "TWO_DAYS_PASSED"});
 		nl.Add(Type.FIVE_DAYS_PASSED, new Notify{delaySeconds = 432000, repeatCount = 1, alertMessage = "local_notif_5_days", type = Type.FIVE_DAYS_PASSED, notifId = "FIVE_DAYS_PASSED"});
 		nl.Add(Type.CONTENT_UNLOCKED, new Notify{delaySeconds = 259200, repeatCount = 1, alertMessage = "local_notif_locker", type = Type.CONTENT_UNLOCKED, notifId = "CONTENT_UNLOCKED"});
@@ -40,25 +40,25 @@ public class Notifications : MonoBehaviour
 
 		RemoveNotification(type);
 
-		string l;
+		string text;
 		DateTime time; 
 		for (int i = 0; i < notificationsList[type].repeatCount; i++) 
 		{
 
 			time = DateTime.Now.AddSeconds((int)((i + 1) * notificationsList[type].delaySeconds * multiplier));
-			TimeSpan time2 = time - System.DateTime.Now;
+			TimeSpan delay = time - System.DateTime.Now;
 
 			if (notificationsList[type].alertMessage == "local_notif_5_days" && i > 0 && i < 4)
 			{
-				l = Localization.t("local_notif_every_5_" + i);
+				text = Localization.t("local_notif_every_5_" + i);
 			} 
 			else
 			{
-				l = Localization.t (notificationsList [type].alertMessage);
+				text = Localization.t (notificationsList [type].alertMessage);
 			}
 
-			AndroidJavaObject jsc = new AndroidJavaObject ("com.sydetix.plugin.Yapee");
-			string m = jsc.Call<string> ("SheduleNotification", (int)type, "Juicy Mix Up", "Juicy Mix Up", l, (int)time2.TotalSeconds * 1000);
+			AndroidJavaObject plugin = new AndroidJavaObject ("com.sydetix.plugin.Yapee");
+			plugin.Call<string> ("SheduleNotification", (int)type, "Juicy Mix Up", "Juicy Mix Up", text, (int)delay.TotalSeconds * 1000);
 
 		}
 	}
@@ -66,8 +66,8 @@ public class Notifications : MonoBehaviour
 	public static void RemoveNotification(Type type)
 	{
 		Debug.Log ("Removing Notification = " + type);
-		AndroidJavaObject jsc = new AndroidJavaObject("com.sydetix.plugin.Yapee");
-		jsc.Call("ClearNotification", (int)type);
+		AndroidJavaObject plugin = new AndroidJavaObject("com.sydetix.plugin.Yapee");
+		plugin.Call("ClearNotification", (int)type);
 	}
 
 	void OnApplicationPause(bool paused) 

@@ -13,20 +13,12 @@ public class ServerAPI
     {
        
         Debug.LogError("StartGame");
-        string str = string.Empty;
-        if (FacebookInterface.Instance.myself.Id != Main.user.lastLoginId.ToString() && Main.user.lastLoginId != string.Empty)
+        if (FacebookInterface.Instance.myself.Id != Main.user.lastLoginId && Main.user.lastLoginId != string.Empty)
         {
 
-            str = string.Empty;
             changeUser = true;
             Main.user = new AppUser();
             LocalStorage.Save();
-        }
-
-        bool firstLogin = false;
-        if (Main.user.lastLoginId == string.Empty)
-        {
-            firstLogin = true;
         }
 
         Main.user.lastLoginId = FacebookInterface.Instance.myself.Id;
@@ -38,13 +30,13 @@ public class ServerAPI
 
             if(PlayerPrefs.GetInt("installCoin_" + Main.user.lastLoginId, 0) == 0)
             {
-                _generationData(callback, null, 1);
+                MobileSync(callback, null, 1);
 
                 PlayerPrefs.SetInt("installCoin_" + Main.user.lastLoginId, 1);
             }
             else
             {
-                _generationData(callback, -1);
+                MobileSync(callback, -1);
             }
            
         }
@@ -54,48 +46,48 @@ public class ServerAPI
     public static void SaveLevelProgress(Action<JSONObject> callback, int mobile, object Params, string Event = "", string group = "")
     {
         Debug.LogError("SaveLevelProgress");
-       _generationData(callback, -1);
+       MobileSync(callback, -1);
     }
     public static void SaveBalance(Action<JSONObject> callback, int balance)
     {
 
         Debug.LogError("SaveBalance");
         Debug.Log("AsynchronousPost + balance = "+ balance);
-        _generationData(callback, balance + Main.user.coins);
+        MobileSync(callback, balance + Main.user.coins);
         
     }
 
     public static void SyncCoin(Action<JSONObject> callback)
     {
-        _generationData(callback, -1);
+        MobileSync(callback, -1);
     }
 
-    static void _generationData(Action<JSONObject> callback, int? balance = null, int fs = 0)
+    static void MobileSync(Action<JSONObject> callback, int? balance = null, int firstSync = 0)
     {
-        string result = string.Join(",", Array.ConvertAll<long, string>(Main.user.levelsHistory.ToArray(), delegate(long lvl) { return lvl.ToString(); }));
-        int df;
+        string scores = string.Join(",", Array.ConvertAll<long, string>(Main.user.levelsHistory.ToArray(), delegate(long lvl) { return lvl.ToString(); }));
+        int coins;
         if (balance != null)
-            df = balance.Value;
+            coins = balance.Value;
         else
-            df = Main.user.coins;
+            coins = Main.user.coins;
         if(changeUser)
         {
-            result = string.Empty;
+            scores = string.Empty;
         }
 
-        Dictionary<string, string> params_ = new Dictionary<string, string>{
+        Dictionary<string, string> parameters = new Dictionary<string, string>{
             { "method", "MobileSync" },             
             { "android", UnityRenatusSDK.Instance().mac_adress },
-            { "scores", result },
-            { "coin", df.ToString() }
+            { "scores", scores },
+            { "coin", coins.ToString() }
         };
 
         
-        if (fs != 0)
-            params_.Add("fSync", fs.ToString());
+        if (firstSync != 0)
+            parameters.Add("fSync", firstSync.ToString());
 
         Http.Instance.AsynchronousPost(
-            params_, callback);
+            parameters, callback);
     }
 
     public static void GetFriends(Action<JSONObject> callback, string sids, int level, string type)
@@ -126,7 +118,7 @@ public class ServerAPI
     public static void BuyItems(Action<JSONObject> callback, int id)
     {
         Debug.LogError("BuyItems");
-        _generationData(callback);
+        MobileSync(callback);
     }
 
     public static void GetNotified(Action<JSONObject> callback)
@@ -157,7 +149,7 @@ public class ServerData
     public static List<ServerEntity> serverEntities = new List<ServerEntity>();
     public static List<MessageEntity> messageEntities = new List<MessageEntity>();
 
-    public static void test(JSONObject json)
+    public static void IgnoreResponse(JSONObject json)
     {
        
     }
@@ -168,7 +160,7 @@ public class ServerData
         serverEntities = new List<ServerEntity>();
         ServerEntity player = new ServerEntity();
 
-        player.levelsHistory = json["history"].list.ConvertAll(new Converter<JSONObject, ServerEntity.Level>(JSONObjectToLevelHistory));
+        player.levelsHistory = json["history"].list.ConvertAll(JSONObjectToLevelHistory);
         if (ServerAPI.changeUser)
         {
             Main.user.levelsHistory = new List<long>();
@@ -221,18 +213,18 @@ public class ServerData
             {
                 ServerEntity friend = new ServerEntity();
                 friend.sid = json.keys[i];
-                friend.episodes = json[i]["episodes"].list.ConvertAll(new Converter<JSONObject, int>(JSONObjectToInt));
+                friend.episodes = json[i]["episodes"].list.ConvertAll(JSONObjectToInt);
                 friend.petition.life = json[i]["petitions"]["life"].b;
                 friend.petition.episode = json[i]["petitions"]["episode"].b;
                 friend.received.life = json[i]["received"]["life"].b;
-                friend.received.boosters = json[i]["received"]["boosters"].list.ConvertAll(new Converter<JSONObject, int>(JSONObjectToInt));
+                friend.received.boosters = json[i]["received"]["boosters"].list.ConvertAll(JSONObjectToInt);
                 friend.sended.life = json[i]["sended"]["life"].b;
-                friend.sended.boosters = json[i]["sended"]["boosters"].list.ConvertAll(new Converter<JSONObject, int>(JSONObjectToInt));
-                friend.levelsHistory = json[i]["history"].list.ConvertAll(new Converter<JSONObject, ServerEntity.Level>(JSONObjectToLevelHistory));
+                friend.sended.boosters = json[i]["sended"]["boosters"].list.ConvertAll(JSONObjectToInt);
+                friend.levelsHistory = json[i]["history"].list.ConvertAll(JSONObjectToLevelHistory);
                 serverEntities.Add(friend);
-                foreach (int i1 in friend.episodes)
+                foreach (int episode in friend.episodes)
                 {
-                    Map.Instance.episodes[i1 - 2].sids.Add(friend.sid);
+                    Map.Instance.episodes[episode - 2].sids.Add(friend.sid);
                 }
             }
         }

@@ -141,20 +141,20 @@ public class UnlockMoreLevelsAskFriends : Dialog {
     {
         SimpleTimer.RemoveTimer(UnlockMoreLevelsAskFriends.unlockMoreLevelsTimer);
         // Finds where the completed-level count sits in episodeEndLevels; e.g. if it matches index
-        // 1, currentEpisode is 2, list[2] becomes the map's current episode and the friend ids
-        // come from list[0]. The count must match an entry at index 1 or higher for these lookups
+        // 1, currentEpisode is 2, episodes[2] becomes the map's current episode and the friend ids
+        // come from episodes[0]. The count must match an entry at index 1 or higher for these lookups
         // to stay in range.
         this.currentEpisode = Map.Instance.episodeEndLevels.IndexOf(Main.user.levelsHistory.Count) + 1;
-        List<EpisodeUnlockItem> list = Map.Instance.episodes;
-        Map.Instance.currentEpisode = list[this.currentEpisode];
-        if (list[this.currentEpisode - 2].sids.Count > 0)
+        List<EpisodeUnlockItem> episodes = Map.Instance.episodes;
+        Map.Instance.currentEpisode = episodes[this.currentEpisode];
+        if (episodes[this.currentEpisode - 2].sids.Count > 0)
         {
             int num = 0;
-            foreach (string current in list[this.currentEpisode - 2].sids)
+            foreach (string sid in episodes[this.currentEpisode - 2].sids)
             {
-                list[this.currentEpisode - 2].avatars[num].gameObject.SetActive(true);
+                episodes[this.currentEpisode - 2].avatars[num].gameObject.SetActive(true);
                 // Each friend id fills the next avatar slot in order.
-                FacebookInterface.Instance.LoadImage(current, this.avatars[num++]);
+                FacebookInterface.Instance.LoadImage(sid, this.avatars[num++]);
             }
         }
         Notifications.SetNotification(Notifications.Type.CONTENT_UNLOCKED, 1f);

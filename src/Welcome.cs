@@ -201,10 +201,10 @@ public class Welcome : Dialog {
 
     public override void OnScreenSizeChanged()
     {
-        bool _isVertical = Screen.width <= Screen.height;
+        bool isVertical = Screen.width <= Screen.height;
 
-        popupBG.gameObject.SetActive (!_isVertical);
-        vertical.gameObject.SetActive (_isVertical);
+        popupBG.gameObject.SetActive (!isVertical);
+        vertical.gameObject.SetActive (isVertical);
 
         setScale();
     }
