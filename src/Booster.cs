@@ -14,7 +14,7 @@ public class Booster
 	public int id;
 	public int levelNeed;
 	public BoosterIcon item;
-	public BoosterIcon item2;
+	public BoosterIcon itemVertical;
 
 	protected string titleKey;
 
@@ -91,8 +91,8 @@ public class Booster
 	{
 		if (item != null)
 			item.UpdateCount();
-		if (item2 != null)
-			item2.UpdateCount();
+		if (itemVertical != null)
+			itemVertical.UpdateCount();
 		LocalStorage.Save();
 	}
 }

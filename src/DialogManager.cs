@@ -5,18 +5,18 @@ using UnityEngine;
 public static class DialogManager
 {
 	private static List<Dialog> openDialogs = new List<Dialog>();
-	private static GameObject _shad;
+	private static GameObject _shade;
 
 	/// <summary>
 	/// The modal shade behind the open dialogs; created on first use.
 	/// </summary>
-	public static GameObject shad
+	public static GameObject shade
 	{
 		get
 		{
-			if (_shad == null)
-				_shad = new GameObject("Shade");
-			return _shad;
+			if (_shade == null)
+				_shade = new GameObject("Shade");
+			return _shade;
 		}
 	}
 
@@ -32,7 +32,7 @@ public static class DialogManager
 			openDialogs.Add(dialog);
 		dialog.Show();
 		dialog.transform.SetAsLastSibling();
-		shad.SetActive(true);
+		shade.SetActive(true);
 	}
 
 	public static void ShowDialog(string name)
@@ -48,7 +48,7 @@ public static class DialogManager
 		dialog.gameObject.SetActive(false);
 		bool wasOpen = openDialogs.Remove(dialog);
 		openDialogs.RemoveAll(d => d == null);
-		shad.SetActive(openDialogs.Count > 0);
+		shade.SetActive(openDialogs.Count > 0);
 		if (!wasOpen)
 			return;
 		dialog.OnHide();

@@ -40,20 +40,20 @@ public class HighScores : Dialog
 		tf_title.text = Localization.t("high_scores_title");
 	}
 
-	public void InitInfo(Dialog owner, Vector3 position, Vector2 size, Vector2 size2)
+	public void InitInfo(Dialog owner, Vector3 position, Vector2 size, Vector2 sideImageSize)
 	{
 		this.owner = owner;
 		FillScores(itemsContainer.transform);
-		UpdatePosition(position, size, size2);
+		UpdatePosition(position, size, sideImageSize);
 	}
 
 	/// <summary>
 	/// Places the table to the right of the owner's popup.
 	/// </summary>
-	public void UpdatePosition(Vector3 position, Vector2 size, Vector2 size2)
+	public void UpdatePosition(Vector3 position, Vector2 size, Vector2 sideImageSize)
 	{
 		float scale = owner != null ? owner.transform.localScale.x : 1;
-		transform.position = position + new Vector3((size.x + size2.x * 0.6f) * scale, 0, 0);
+		transform.position = position + new Vector3((size.x + sideImageSize.x * 0.6f) * scale, 0, 0);
 	}
 
 	public void Display(bool visible)

@@ -48,7 +48,7 @@ public class HighScoresVertical : Dialog
 	/// <summary>
 	/// Places the table under the owner's popup; size is already scaled.
 	/// </summary>
-	public void UpdatePosition(Vector3 position, Vector2 size, Vector2 size2)
+	public void UpdatePosition(Vector3 position, Vector2 size, Vector2 sideImageSize)
 	{
 		transform.position = position - new Vector3(0, size.y, 0);
 	}

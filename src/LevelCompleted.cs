@@ -74,8 +74,8 @@ public class LevelCompleted : Dialog {
 	/// </summary>
 	protected override void setScale() {
 
-		Transform popupBGTemp = gameObject.transform.FindChild("popupBG");
-		Image tmpSr = popupBGTemp.gameObject.GetComponent<Image>();
+		Transform popupBGTransform = gameObject.transform.FindChild("popupBG");
+		Image popupBGImage = popupBGTransform.gameObject.GetComponent<Image>();
 		
 		int width = 0, height = 0;
 		
@@ -84,8 +84,8 @@ public class LevelCompleted : Dialog {
 			width = (int)popupBG.rectTransform.sizeDelta.x + HighScores.Instance.width + (int)(funny.rectTransform.sizeDelta.x * .6);
 			height = (int)popupBG.rectTransform.sizeDelta.y;
 		}else{
-			width = (int)tmpSr.rectTransform.sizeDelta.x;
-			height = (int)tmpSr.rectTransform.sizeDelta.y + (int) HighScoresVertical.Instance.popupBG.rectTransform.sizeDelta.y / 2;
+			width = (int)popupBGImage.rectTransform.sizeDelta.x;
+			height = (int)popupBGImage.rectTransform.sizeDelta.y + (int) HighScoresVertical.Instance.popupBG.rectTransform.sizeDelta.y / 2;
 		}
 			
 		
@@ -111,17 +111,17 @@ public class LevelCompleted : Dialog {
 		float scaleX = rect.localScale.x;
 		float scaleY = rect.localScale.y;
 		
-		Transform popupBGTemp = gameObject.transform.FindChild("popupBG");
-		Image tmpSr = popupBGTemp.gameObject.GetComponent<Image>();
+		Transform popupBGTransform = gameObject.transform.FindChild("popupBG");
+		Image popupBGImage = popupBGTransform.gameObject.GetComponent<Image>();
 		int posX, posY;
 
 		bool isLandscape = Screen.width > Screen.height;
 		if(isLandscape){
-			posX = (int) (Screen.width / 2 - (tmpSr.rectTransform.sizeDelta.x / 2f * scaleX) - HighScores.Instance.width / 2 * scaleX) + (int)((funny.rectTransform.sizeDelta.x - 56f) / 4f * scaleX + 56f * scaleX);
-			posY = (int) (Screen.height / 2 + tmpSr.rectTransform.sizeDelta.y / 2f * scaleY);
+			posX = (int) (Screen.width / 2 - (popupBGImage.rectTransform.sizeDelta.x / 2f * scaleX) - HighScores.Instance.width / 2 * scaleX) + (int)((funny.rectTransform.sizeDelta.x - 56f) / 4f * scaleX + 56f * scaleX);
+			posY = (int) (Screen.height / 2 + popupBGImage.rectTransform.sizeDelta.y / 2f * scaleY);
 		}else{
-			posX = (int) (Screen.width / 2 - tmpSr.rectTransform.sizeDelta.x / 2f * scaleX);
-			posY = (int) (Screen.height / 2 + tmpSr.rectTransform.sizeDelta.y * scaleY / 2f + HighScoresVertical.Instance.popupBG.rectTransform.sizeDelta.y * scaleY / 4f);
+			posX = (int) (Screen.width / 2 - popupBGImage.rectTransform.sizeDelta.x / 2f * scaleX);
+			posY = (int) (Screen.height / 2 + popupBGImage.rectTransform.sizeDelta.y * scaleY / 2f + HighScoresVertical.Instance.popupBG.rectTransform.sizeDelta.y * scaleY / 4f);
 		}
 
 		// Only the panel that matches the orientation is displayed: the horizontal one in

@@ -99,7 +99,7 @@ public class LevelEndAnimation : Dialog {
 	public override void OnScreenSizeChanged () {
 		base.OnScreenSizeChanged ();
 		// Shrinks the scale set by the base handler by 1.5 in either orientation.
-		transform.localScale /= Screen.width < Screen.height ? 1.5f : 1.5f;
+		transform.localScale /= 1.5f;
 	}
 	
 	public override void DestroyDialog(){

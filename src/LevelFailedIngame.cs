@@ -108,9 +108,9 @@ public class LevelFailedIngame:Dialog
 	private void Resize(float factor)
 	{
 	      Transform t = gameObject.transform.FindChild("popupBG");
-	      RectTransform rect = t.gameObject.GetComponent<RectTransform>();
-	      float width = rect.sizeDelta.x;
-	      float height = rect.sizeDelta.y;
+	      RectTransform popupBGRect = t.gameObject.GetComponent<RectTransform>();
+	      float width = popupBGRect.sizeDelta.x;
+	      float height = popupBGRect.sizeDelta.y;
 	 
 	      float scalex = Screen.width / width;
 	      float scaley = Screen.height / height;

@@ -75,26 +75,26 @@ public class LevelStart : Dialog
     {
         var popupBGTransform = base.gameObject.transform.FindChild("popupBG");
         var popupBGImage = popupBGTransform.gameObject.GetComponent<Image>();
-        float width, heigth;
+        float width, height;
 
         // In landscape the high score table sits beside the popup, so its width is added. In
         // portrait the vertical table is stacked, so half of its height is added.
         if (Screen.width > Screen.height)
         {
             width = popupBGImage.rectTransform.sizeDelta.x + HighScores.Instance.width;
-            heigth = popupBGImage.rectTransform.sizeDelta.y;
+            height = popupBGImage.rectTransform.sizeDelta.y;
         }
         else
         {
             width = popupBGImage.rectTransform.sizeDelta.x;
-            heigth = popupBGImage.rectTransform.sizeDelta.y + HighScoresVertical.Instance.popupBG.rectTransform.sizeDelta.y / 2;
+            height = popupBGImage.rectTransform.sizeDelta.y + HighScoresVertical.Instance.popupBG.rectTransform.sizeDelta.y / 2;
         }
 
         // Fits the combined size into 90% of the screen on the tighter axis. For example, a
         // 1920x1080 screen with a 1200x600 combined size gives scaleX 1.6 and scaleY 1.8, so the
         // scale is 1.6 * 0.9 = 1.44.
         float scaleX = Screen.width / width;
-        float scaleY = Screen.height / heigth;
+        float scaleY = Screen.height / height;
         float newScale = (Mathf.Min(scaleX * 0.9f, scaleY * 0.9f));
         var popup = base.gameObject.GetComponent<RectTransform>();
         popup.localScale = new Vector3(newScale, newScale, 1);
@@ -107,18 +107,16 @@ public class LevelStart : Dialog
         popup.position = new Vector3(0, 0, 0);
         var scaleX = popup.localScale.x;
         var scaleY = popup.localScale.y;
-        var popupBGTransform = base.gameObject.transform.FindChild("popupBG");
-        var popupBGImage = popupBGTransform.gameObject.GetComponent<Image>();
-        int width, heigth;
+        int posX, posY;
 
         if (Screen.width > Screen.height)
         {
             // Shifts left by half the scaled table width, so that the popup and the table together
             // are centred horizontally.
-            width = 
+            posX = 
                 (int)(Screen.width / 2 - ((popupBG.rectTransform.sizeDelta.x / 2) * scaleX) - 
                 (HighScores.Instance.width / 2 * scaleX));
-            heigth = 
+            posY = 
                 (int)(Screen.height / 2 + (popupBG.rectTransform.sizeDelta.y / 2) * scaleY);
 
             // Only a visible dialog switches which high score panel is shown.
@@ -130,8 +128,8 @@ public class LevelStart : Dialog
         }
         else
         {
-            width = (int)(Screen.width / 2 - ((popupBG.rectTransform.sizeDelta.x / 2) * scaleX));
-            heigth = 
+            posX = (int)(Screen.width / 2 - ((popupBG.rectTransform.sizeDelta.x / 2) * scaleX));
+            posY = 
                 (int)(Screen.height / 2 + 
                 (popupBG.rectTransform.sizeDelta.y * scaleY / 2) + 
                 (HighScoresVertical.Instance.popupBG.rectTransform.sizeDelta.y * scaleY / 4));
@@ -143,7 +141,7 @@ public class LevelStart : Dialog
             }
         }
 
-        base.gameObject.transform.position = new Vector3(width, heigth, 0);
+        base.gameObject.transform.position = new Vector3(posX, posY, 0);
     }
 
 	void HideHighScores()

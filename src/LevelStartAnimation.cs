@@ -66,10 +66,10 @@ public class LevelStartAnimation : Dialog
         bottomPoint = -popupBG.rectTransform.sizeDelta.y / 2 * base.transform.localScale.x;
         topPoint = Screen.height + popupBG.rectTransform.sizeDelta.y / 2 * base.transform.localScale.x;
         transform.position = new Vector3(transform.position.x, (topPoint - bottomPoint) * animationPosition + bottomPoint, transform.position.z);
-        Vector3 positon = rect.anchoredPosition;
+        Vector3 position = rect.anchoredPosition;
         // Keeps the banner horizontally centred whatever moves its x.
-        positon.x = 0;
-        rect.anchoredPosition = positon;
+        position.x = 0;
+        rect.anchoredPosition = position;
     }
 
     internal void InitInfo()

@@ -355,14 +355,14 @@ public class MainGame : Dialog
 		// drops under 0.81.
 		if (aspect <= 1.5f)
 		{
-			float minAspect = 0.81f;
+			float minScaleDelta = 0.81f;
 			float minBGAspect = 1.32f;
-			float maxAspect = 0.95f;
+			float maxScaleDelta = 0.95f;
 			float maxBGAspect = 1.5f;
 
 			float S = (aspect -  minBGAspect) / (maxBGAspect - minBGAspect);
 			
-			float scale_delta = minAspect + (maxAspect - minAspect) * S;
+			float scale_delta = minScaleDelta + (maxScaleDelta - minScaleDelta) * S;
 			
 			float newScale = scale_f * scale_delta;
 			tempScaleRT.localScale = new Vector3(newScale, newScale, 1);
@@ -506,7 +506,7 @@ public class MainGame : Dialog
 	/// </summary>
 	public void UpdateBoostersInfo()
 	{
-		List<Booster> hbState = Booster.GetUnlockedBoosters(Level.current.taskType, false);
+		List<Booster> unlockedBoosters = Booster.GetUnlockedBoosters(Level.current.taskType, false);
 	   
 		foreach ( Transform child in boostersHolder.transform)
 		{
@@ -514,18 +514,18 @@ public class MainGame : Dialog
 		}
 		
 		
-		for (int i = 0; i < hbState.Count; i++)
+		for (int i = 0; i < unlockedBoosters.Count; i++)
 		{
 			GameObject booster = Instantiate( boosterPrefab );
 			RectTransform rt = booster.GetComponent<RectTransform>();
 			BoosterIcon boosterComp = booster.GetComponent<BoosterIcon>();
 			booster.transform.SetParent(boostersHolder.transform);
-			rt.anchoredPosition = new Vector3(98+((i%3)*98)+(i>=3?45:0), (i/3)*90 +(hbState.Count>3?-50:0));
+			rt.anchoredPosition = new Vector3(98+((i%3)*98)+(i>=3?45:0), (i/3)*90 +(unlockedBoosters.Count>3?-50:0));
 			rt.localScale = new Vector3(1, 1, 1);
-			boosterComp.booster = hbState[i];
+			boosterComp.booster = unlockedBoosters[i];
 			// The link back from the booster is what Set/UnsetActivatedBooster use to move the
 			// icon.
-			hbState[i].item = boosterComp;
+			unlockedBoosters[i].item = boosterComp;
 			boosterComp.Initialize(true);
 		}
 		

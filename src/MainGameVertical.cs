@@ -125,7 +125,7 @@ public class MainGameVertical : Dialog {
 		tfMovesNum = moves.transform.FindChild ("tfMovesNum").gameObject.GetComponent<Text> ();
 		tfMoves = moves.transform.FindChild ("tfMoves").gameObject.GetComponent<Text> ();
 
-		menu = info.transform.FindChild("menu").gameObject.gameObject.GetComponent<SoundSettings>();
+		menu = info.transform.FindChild("menu").gameObject.GetComponent<SoundSettings>();
 		// Called by hand right after the lookup, so the settings button is set up before this
 		// screen uses it.
 		menu.Awake();
@@ -195,11 +195,11 @@ public class MainGameVertical : Dialog {
 	}
 
 	/// <summary>
-	/// item2 is the BoosterIcon linked in UpdateBoostersInfo; moving it under the boosters dim
+	/// itemVertical is the BoosterIcon linked in UpdateBoostersInfo; moving it under the boosters dim
 	/// layer keeps it out of the dimming while the rest of the screen darkens.
 	/// </summary>
 	internal void SetActivatedBooster (Booster booster) {
-		booster.item2.transform.SetParent(shadow[1].transform);
+		booster.itemVertical.transform.SetParent(shadow[1].transform);
 		SetShadow (true);
 	}
 	
@@ -207,7 +207,7 @@ public class MainGameVertical : Dialog {
 	/// Undoes SetActivatedBooster: the icon goes back into the holder and the dimming is removed.
 	/// </summary>
 	internal void UnsetActivatedBooster (Booster booster) {
-		booster.item2.transform.SetParent(boostersHolder.transform);
+		booster.itemVertical.transform.SetParent(boostersHolder.transform);
 		SetShadow (false);
 	}
 	
@@ -422,7 +422,7 @@ public class MainGameVertical : Dialog {
 			star.transform.localScale = new Vector3 (1, 1, 1);
 			// Set again after SetParent, so the position is measured in the stars container's
 			// local space.
-			star.transform.localPosition = new Vector3 (distX, localY, 0);;
+			star.transform.localPosition = new Vector3 (distX, localY, 0);
 			starsList.Add (star);
 			// The last star marks the end of the bar, so its own frame image is hidden and only
 			// its child images stay visible.
@@ -480,7 +480,7 @@ public class MainGameVertical : Dialog {
 			item.booster = boosterInfoList[i];
 			// The link back from the booster lets SetActivatedBooster and UnsetActivatedBooster
 			// find and move this icon.
-			boosterInfoList[i].item2 = item;
+			boosterInfoList[i].itemVertical = item;
 			item.Initialize();
 		}
 	}

@@ -89,7 +89,7 @@ public class Tutorial : Dialog
             }
         };
 
-        var list = new List<Vector2>
+        var highlight1_1 = new List<Vector2>
         {
             new Vector2(3, 5),
             new Vector2(4, 5),
@@ -97,34 +97,34 @@ public class Tutorial : Dialog
             new Vector2(6, 5),
             new Vector2(5, 4)
         };
-        var stepCells = new List<Vector2>
+        var allowed1_1 = new List<Vector2>
         {
             new Vector2(5, 5),
             new Vector2(5, 4)
         };
-        var gestureCells = new List<Vector2>
+        var highlight1_2 = new List<Vector2>
         {
             new Vector2(5, 5)
         };
-        var gestureCellsData = new List<Vector2>
+        var highlight1_3 = new List<Vector2>
         {
             new Vector2(4, 4),
             new Vector2(5, 4),
             new Vector2(5, 5),
             new Vector2(5, 3)
         };
-        var gestureDataCells = new List<Vector2>
+        var allowed1_3 = new List<Vector2>
         {
             new Vector2(5, 4),
             new Vector2(4, 4)
         };
         // Coordinates are board cells. Only sub-steps created with tapStep true complete from a
         // background tap, and here those are the ones given null as the second list.
-        steps[0][0].Initialize(list, stepCells, tapStep: false);
-        steps[0][1].Initialize(gestureCells, null, tapStep: true);
-        steps[0][2].Initialize(gestureCellsData, gestureDataCells, tapStep: false);
+        steps[0][0].Initialize(highlight1_1, allowed1_1, tapStep: false);
+        steps[0][1].Initialize(highlight1_2, null, tapStep: true);
+        steps[0][2].Initialize(highlight1_3, allowed1_3, tapStep: false);
 
-        var list2 = new List<Vector2>
+        var highlight2_1 = new List<Vector2>
         {
             new Vector2(3, 2),
             new Vector2(4, 2),
@@ -133,41 +133,41 @@ public class Tutorial : Dialog
             new Vector2(5, 3),
             new Vector2(5, 4)
         };
-        var stepCells2 = new List<Vector2>
+        var allowed2_1 = new List<Vector2>
         {
             new Vector2(5, 1),
             new Vector2(5, 2)
         };
-        var gestureCells2 = new List<Vector2>
+        var highlight2_2 = new List<Vector2>
         {
             new Vector2(3, 2),
             new Vector2(4, 2),
             new Vector2(5, 2),
             new Vector2(3, 3)
         };
-        var gestureCellsData2 = new List<Vector2>
+        var allowed2_2 = new List<Vector2>
         {
             new Vector2(3, 2),
             new Vector2(3, 3)
         };
-        steps[1][0].Initialize(list2, stepCells2, false);
-        steps[1][1].Initialize(gestureCells2, gestureCellsData2, false);
+        steps[1][0].Initialize(highlight2_1, allowed2_1, false);
+        steps[1][1].Initialize(highlight2_2, allowed2_2, false);
 
-        var list3 = new List<Vector2>
+        var highlight3_1 = new List<Vector2>
         {
             new Vector2(6, 3),
             new Vector2(6, 4)
         };
-        var stepCells3 = new List<Vector2>
+        var allowed3_1 = new List<Vector2>
         {
             new Vector2(6, 3),
             new Vector2(6, 4)
         };
         // InitInfo for level 3 reads allowedSwitch[0] and [1] of this sub-step to change those two
         // balls.
-        steps[2][0].Initialize(list3, stepCells3, tapStep: false);
+        steps[2][0].Initialize(highlight3_1, allowed3_1, tapStep: false);
 
-        var list4 = new List<Vector2>
+        var highlight4_1 = new List<Vector2>
         {
             new Vector2(2, 2),
             new Vector2(3, 2),
@@ -176,25 +176,25 @@ public class Tutorial : Dialog
             new Vector2(5, 2),
             new Vector2(6, 2)
         };
-        var stepCells4 = new List<Vector2>
+        var allowed4_1 = new List<Vector2>
         {
             new Vector2(4, 3),
             new Vector2(4, 2),
         };
-        var gestureCells4 = new List<Vector2>
+        var highlight4_2 = new List<Vector2>
         {
             new Vector2(4, 3),
             new Vector2(4, 2),
         };
-        var gestureCellsData4 = new List<Vector2>
+        var allowed4_2 = new List<Vector2>
         {
             new Vector2(4, 3),
             new Vector2(4, 2),
         };
-        steps[3][0].Initialize(list4, stepCells4, tapStep: false);
-        steps[3][1].Initialize(gestureCells4, gestureCellsData4, tapStep: false);
+        steps[3][0].Initialize(highlight4_1, allowed4_1, tapStep: false);
+        steps[3][1].Initialize(highlight4_2, allowed4_2, tapStep: false);
 
-        var list5 = new List<Vector2>
+        var highlight5_1 = new List<Vector2>
         {
             new Vector2(3, 3),
             new Vector2(3, 6),
@@ -209,7 +209,7 @@ public class Tutorial : Dialog
             new Vector2(5, 5),
             new Vector2(5, 4)
         };
-        var gestureCells5 = new List<Vector2>
+        var highlight5_2 = new List<Vector2>
         {
             new Vector2(5, 3),
             new Vector2(5, 6),
@@ -217,13 +217,13 @@ public class Tutorial : Dialog
             new Vector2(5, 4),
             new Vector2(6, 5)
         };
-        var gestureCellsData5 = new List<Vector2>
+        var allowed5_2 = new List<Vector2>
         {
             new Vector2(5, 5),
             new Vector2(6, 5)
         };
-        steps[4][0].Initialize(list5, null, tapStep: true);
-        steps[4][1].Initialize(gestureCells5, gestureCellsData5, false);
+        steps[4][0].Initialize(highlight5_1, null, tapStep: true);
+        steps[4][1].Initialize(highlight5_2, allowed5_2, false);
 
         // All three rows start false and are rewritten per cell in HighlightCells.
         sides = new bool[][] { new bool[3], new bool[3], new bool[3] };
@@ -249,8 +249,6 @@ public class Tutorial : Dialog
 
     protected override void setScale()
     {
-        Transform imageBackground = gameObject.transform.FindChild("popupBG");
-        Image container = imageBackground.gameObject.GetComponent<Image>();
         RectTransform rt = GetComponent<RectTransform>();
 
         // Scaling follows only the screen height: width 640 on an 1136-high screen gives 1.775,
@@ -332,7 +330,7 @@ public class Tutorial : Dialog
             DialogManager.ShowDialog(this);
             // The dialog manager's own shade is turned off because the board shadow does the
             // dimming.
-            DialogManager.shad.SetActive(false);
+            DialogManager.shade.SetActive(false);
         }
         else
             Globals.field.foregroundShadow.SetActive(false);

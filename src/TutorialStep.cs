@@ -29,7 +29,6 @@ public class TutorialStep : MonoBehaviour {
 	public void Initialize(List<Vector2> highlightCells, List<Vector2> allowedSwitch, bool tapStep = false){
 		this.highlightCells = highlightCells;
 		this.allowedSwitch = allowedSwitch;
-		levelKey = levelKey;
 		this.tapStep = tapStep;
 	}
 

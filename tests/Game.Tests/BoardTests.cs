@@ -251,7 +251,7 @@ public class BoardTests : LevelTest
 		Play(4, 5);
 		BoosterLolipop.instance.count = 1;
 		Scores.current = Level.current.scoresStars[0] - 1;
-		Lollipop(Cell.GetBall(3, 3), BoosterLolipop.instance.item2);
+		Lollipop(Cell.GetBall(3, 3), BoosterLolipop.instance.itemVertical);
 		Assert.True(MainGameVertical.Instance.starsList[0].transform.Find("star").gameObject.activeSelf);
 	}
 
