@@ -74,61 +74,61 @@ public static class Program
 
 	static void Command(string line)
 	{
-		string[] w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-		if (w.Length == 0)
+		string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		if (words.Length == 0)
 			return;
 		GameObject a = null, b = null;
 		int width, height;
 		float seconds;
 		KeyCode key;
-		switch (w[0])
+		switch (words[0])
 		{
 			case "click":
-				if (!Find(w, 1, out a)) return;
+				if (!Find(words, 1, out a)) return;
 				Engine.Click(a);
 				break;
 			case "drag":
-				if (!Find(w, 1, out a) || !Find(w, 2, out b)) return;
+				if (!Find(words, 1, out a) || !Find(words, 2, out b)) return;
 				Engine.Drag(a, b);
 				break;
 			case "type":
-				if (!Find(w, 1, out a)) return;
+				if (!Find(words, 1, out a)) return;
 				string[] parts = line.Split(' ', 3);
 				a.GetComponent<Text>().text = parts.Length > 2 ? parts[2] : "";
 				break;
 			case "key":
-				if (w.Length < 2 || !Enum.TryParse(w[1], true, out key)) { Say("unknown key: " + (w.Length < 2 ? "" : w[1])); return; }
+				if (words.Length < 2 || !Enum.TryParse(words[1], true, out key)) { Say("unknown key: " + (words.Length < 2 ? "" : words[1])); return; }
 				Engine.KeyDown(key);
 				break;
 			case "wait":
-				if (w.Length < 2 || !float.TryParse(w[1], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds)) { Say("usage: wait SECONDS"); return; }
+				if (words.Length < 2 || !float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds)) { Say("usage: wait SECONDS"); return; }
 				Run(seconds);
 				break;
 			case "screen":
-				if (w.Length < 3 || !int.TryParse(w[1], out width) || !int.TryParse(w[2], out height)) { Say("usage: screen WIDTH HEIGHT"); return; }
+				if (words.Length < 3 || !int.TryParse(words[1], out width) || !int.TryParse(words[2], out height)) { Say("usage: screen WIDTH HEIGHT"); return; }
 				Screen.SetResolution(width, height, false);
 				break;
 			case "pause":
 			case "resume":
-				Engine.ApplicationPause(w[0] == "pause");
+				Engine.ApplicationPause(words[0] == "pause");
 				break;
 			case "show":
-				if (w.Length > 1 && !Find(w, 1, out a)) return;
-				Print(a, w.Length > 1 ? w[1] : null);
+				if (words.Length > 1 && !Find(words, 1, out a)) return;
+				Print(a, words.Length > 1 ? words[1] : null);
 				return;
 			default:
-				Say("unknown command: " + w[0]);
+				Say("unknown command: " + words[0]);
 				return;
 		}
 		Run(0.1);
 		Print(null, null);
 	}
 
-	static bool Find(string[] w, int i, out GameObject found)
+	static bool Find(string[] words, int i, out GameObject found)
 	{
-		found = w.Length > i ? Engine.Find(w[i]) : null;
+		found = words.Length > i ? Engine.Find(words[i]) : null;
 		if (found == null)
-			Say("no such object: " + (w.Length > i ? w[i] : ""));
+			Say("no such object: " + (words.Length > i ? words[i] : ""));
 		return found != null;
 	}
 

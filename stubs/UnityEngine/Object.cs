@@ -86,10 +86,10 @@ namespace UnityEngine
 			foreach (Component c in source.components)
 				if (!(c is Transform))
 				{
-					Component k = (Component)Activator.CreateInstance(c.GetType(), true);
-					k.gameObject = copy;
-					copy.components.Add(k);
-					map[c] = k;
+					Component component = (Component)Activator.CreateInstance(c.GetType(), true);
+					component.gameObject = copy;
+					copy.components.Add(component);
+					map[c] = component;
 				}
 			foreach (Transform child in source.transform.children)
 				CloneTree(child.gameObject, copy.transform, map);

@@ -55,7 +55,7 @@ public abstract class LevelTest : GameTest
 	}
 }
 
-// Jobs 9, 10, 14 and 22: the board, out of moves or time, boosters and the shop, the cheats; the tasks' verdicts.
+// The board, out of moves or time, boosters and the shop, the cheats; the tasks' verdicts.
 public class BoardTests : LevelTest
 {
 	[Fact]

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 11 and 12: the end of a level, won or lost, and the level's goal; stars and best scores.
+// The end of a level, won or lost, and the level's goal; stars and best scores.
 public class EndOfLevelTests : LevelTest
 {
 	[Fact]

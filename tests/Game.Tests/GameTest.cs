@@ -49,10 +49,10 @@ public abstract class GameTest : IDisposable
 		ChartboostSDK.Chartboost.log.Clear();
 		NotificationPlugin.Schedule.Clear();
 		FB.requests.Clear();
-		Static(typeof(FacebookInterface), "_instance", null);
-		Static(typeof(DialogManager), "openDialogs", new List<Dialog>());
-		Static(typeof(SimpleTimer), "timers", new List<SimpleTimer>());
-		Static(typeof(Scores), "_current", 0L);
+		SetStatic(typeof(FacebookInterface), "_instance", null);
+		SetStatic(typeof(DialogManager), "openDialogs", new List<Dialog>());
+		SetStatic(typeof(SimpleTimer), "timers", new List<SimpleTimer>());
+		SetStatic(typeof(Scores), "_current", 0L);
 		ServerAPI.startGameCalled = false;
 		ServerAPI.changeUser = false;
 		ServerData.serverEntities = new List<ServerEntity>();
@@ -88,7 +88,7 @@ public abstract class GameTest : IDisposable
 			}
 	}
 
-	static void Static(Type type, string name, object value)
+	static void SetStatic(Type type, string name, object value)
 	{
 		type.GetField(name, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).SetValue(null, value);
 	}

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 6, 7, 8, 23 and 24: Level Start, the in-game HUDs, the start banner and the tutorial, screen changes, the back key.
+// Level Start, the in-game HUDs, the start banner and the tutorial, screen changes, the back key.
 public class LevelFlowTests : GameTest
 {
 	static bool Touchable(int x, int y)

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 3, 4, 5, 25 and 26: the status bar, lives, the map, the daily bonus, texts and sound; the lives and episode rules.
+// The status bar, lives, the map, the daily bonus, texts and sound; the lives and episode rules.
 public class MapAndLivesTests : GameTest
 {
 	const int DAY = 24 * 60 * 60;

@@ -4,7 +4,7 @@ using ChartboostSDK;
 using UnityEngine;
 using Xunit;
 
-// Jobs 18 to 21: Alert, server sync, local notifications and ads.
+// Alert, server sync, local notifications and ads.
 public class ServerTests : FreshUsersTest
 {
 	[Fact]
@@ -117,12 +117,12 @@ public class ServerTests : FreshUsersTest
 		StartGame();
 		Click("Welcome/buttonNothanksIdle");
 		Assert.False(NotificationPlugin.Schedule.ContainsKey((int)Notifications.Type.CONTENT_UNLOCKED));
-		Scheduled(Notifications.Type.TWO_DAYS_PASSED, 2, "local_notif_2_days");
-		Scheduled(Notifications.Type.FIVE_DAYS_PASSED, 5, "local_notif_5_days");
+		AssertScheduled(Notifications.Type.TWO_DAYS_PASSED, 2, "local_notif_2_days");
+		AssertScheduled(Notifications.Type.FIVE_DAYS_PASSED, 5, "local_notif_5_days");
 
 		CheatsAndHelpers.SetLevelProgress(10);
 		Click("Map/level11");
-		Scheduled(Notifications.Type.CONTENT_UNLOCKED, 3, "local_notif_locker");
+		AssertScheduled(Notifications.Type.CONTENT_UNLOCKED, 3, "local_notif_locker");
 	}
 
 	[Fact]
@@ -141,7 +141,7 @@ public class ServerTests : FreshUsersTest
 		return Main.user.levelsHistory;
 	}
 
-	static void Scheduled(Notifications.Type type, int days, string key)
+	static void AssertScheduled(Notifications.Type type, int days, string key)
 	{
 		(string text, DateTime due) = NotificationPlugin.Schedule[(int)type];
 		Assert.Equal(Localization.t(key), text);

@@ -50,7 +50,7 @@ public abstract class FreshUsersTest : GameTest
 	}
 }
 
-// Jobs 13, 15, 16 and 17: the Bank, asking friends, Unlock More Levels and Messages.
+// The Bank, asking friends, Unlock More Levels and Messages.
 public class ShopAndFriendsTests : FreshUsersTest
 {
 	[Fact]

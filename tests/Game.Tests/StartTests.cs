@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Jobs 1 and 2: the start and the Welcome popup.
+// The start and the Welcome popup.
 public class StartTests : GameTest
 {
 	[Fact]
